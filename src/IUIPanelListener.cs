@@ -1,0 +1,15 @@
+using UnityEngine;
+
+
+public interface IUIPanelListener  {
+
+    void OnPanelDisplay();
+
+    void OnPanelDisplay(object data);
+
+    void OnPanelShut();
+
+    void OnPanelRefersh();
+
+
+}

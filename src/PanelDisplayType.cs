@@ -1,0 +1,9 @@
+using UnityEngine;
+using GooglePlayGames.BasicApi.Multiplayer;
+
+
+
+public enum PanelDisplayType{
+   DefaultDisplay,
+   DefaultShut
+}

@@ -1,0 +1,16 @@
+/*
+ * Holds a switch's parse result, including any trailing strings; a new result starts as not found.
+ */
+using System.Collections;
+
+namespace SevenZip.CommandLineParser {
+	public class SwitchResult {
+		public bool ThereIs;
+		public bool WithMinus;
+		public ArrayList PostStrings = new ArrayList();
+		public int PostCharIndex;
+		public SwitchResult() {
+			ThereIs = false;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ToggleType
+{
+    CheckBox,
+    Radio,
+    Multiterm
+}
