@@ -28,7 +28,8 @@ public enum GameMode
     ZHENGDIAN,
     TIAOZHAN,
     Net,
-    Test
+    Test,
+    Classical
 }
 
 public enum MatchOperationCode:byte
@@ -44,7 +45,10 @@ public enum MatchOperationCode:byte
     Item1=205,
     Item2=206,
     ReJoin=217,
-    SnyTime=218
+    SnyTime=218,
+    Match_JOIN=105,
+    Match_JOIN_Machine=106,
+    Match_TRYJOIN=107
 
 }
 

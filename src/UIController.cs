@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Assets.Scripts;
 using LitJson;
 using UnityEngine.UI;
 

@@ -3,6 +3,7 @@ using BerryServer.Lib;
 using BerryServer.Lib.Utils;
 using ExitGames.Client.Photon;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -170,6 +171,7 @@ public class UIOnlineServiceWindow : HWindowBase
         matchService.HandleOperationResponseEvent = HandleOperationResponse;
         matchService.HandleDebugEvent = HandleMatchhDebug;
         roomService.HandleOperationResponseEvent = HandleRoomOperationResponse;
+        roomService.HandleOperationResponseEvent += OnReceiveHandler;
         gameWindow = HWindowManager.Instance.GetWindow("Canvas_Main_Game") as UIMainGameWindow;
         GameController.Instance.onGameComplete -= OnGamefinish;
         GameController.Instance.OnValueInput = null;

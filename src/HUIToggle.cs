@@ -1,0 +1,46 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+
+/// <summary>
+/// An on/off toggle: a click flips isOn; a change shows or hides graphic and is reported
+/// through onValueChanged.
+/// </summary>
+public class HUIToggle : MonoBehaviour, IPointerClickHandler
+{
+    public class ToggleEvent : UnityEvent<bool>
+    {
+    }
+
+    public GameObject graphic;
+    public ToggleEvent onValueChanged = new ToggleEvent();
+    private bool on;
+
+    public bool isOn
+    {
+        get
+        {
+            return on;
+        }
+        set
+        {
+            if (on == value)
+            {
+                return;
+            }
+            on = value;
+            graphic.SetActive(on);
+            onValueChanged.Invoke(on);
+        }
+    }
+
+    void Awake()
+    {
+        graphic.SetActive(on);
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        isOn = !isOn;
+    }
+}

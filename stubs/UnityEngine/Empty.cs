@@ -1,0 +1,2 @@
+// Stand-in for Unity (temporary)
+namespace UnityEngine { }
