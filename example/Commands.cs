@@ -137,7 +137,7 @@ public static class Commands
 
     public static void Drag(GameObject target, float dy)
     {
-        var data = new PointerEventData(null) { delta = new Vector2(0, dy) };
+        var data = new PointerEventData(null) { delta = new Vector2(0, -dy) };
         foreach (IBeginDragHandler h in target.GetComponents<IBeginDragHandler>())
         {
             h.OnBeginDrag(data);

@@ -132,8 +132,8 @@ public class GameMain : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts a board with the clock at time seconds. An empty map plays level `level` of the
-    /// current challenge mode; an on-the-hour board keeps its seed as the level.
+    /// Starts a board on the game window with the clock at time seconds. An empty map plays level
+    /// `level` of the current challenge mode; an on-the-hour board keeps its seed as the level.
     /// </summary>
     public void StartGame(int time, bool flag, string map, int level = 0)
     {
@@ -149,6 +149,7 @@ public class GameMain : MonoBehaviour
 
         GameController.Instance.onGameComplete -= OnGameComplete;
         GameController.Instance.onGameComplete += OnGameComplete;
+        gameWindow.Display();
         ShowKeyBoard();
         foreach (ChessBoard4x4 board in chessBoards)
         {

@@ -34,11 +34,6 @@ public class HUIToggle : MonoBehaviour, IPointerClickHandler
         }
     }
 
-    void Awake()
-    {
-        graphic.SetActive(on);
-    }
-
     public void OnPointerClick(PointerEventData eventData)
     {
         isOn = !isOn;

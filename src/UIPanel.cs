@@ -10,6 +10,11 @@ public class UIPanel : MonoBehaviour
     /// DefaultDisplay: shown whenever its window is displayed; DefaultShut: hidden until opened.
     /// </summary>
     public PanelDisplayType displayType = PanelDisplayType.DefaultShut;
+    /// <summary>
+    /// Base: part of its window's base layer (the keyboard under a board); it opens and closes
+    /// like any panel but never stands on the window's panel stack, so Escape passes it by.
+    /// </summary>
+    public DisplayMode displayMode = DisplayMode.Default;
     public PanelStatus status { get; private set; }
     private bool created;
     private IUIPanelListener panelListener;
@@ -60,7 +65,10 @@ public class UIPanel : MonoBehaviour
         }
         status = PanelStatus.Show;
         gameObject.SetActive(true);
-        windowParent.AddOpenPanel(this);
+        if (displayMode != DisplayMode.Base)
+        {
+            windowParent.AddOpenPanel(this);
+        }
         if (!created)
         {
             created = true;

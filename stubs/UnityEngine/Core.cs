@@ -10,35 +10,6 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max)
-        {
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -61,11 +32,6 @@ namespace UnityEngine
         {
             get { return objectName; }
             set { objectName = value; }
-        }
-
-        public int GetInstanceID()
-        {
-            return id;
         }
 
         public override string ToString()
@@ -112,11 +78,6 @@ namespace UnityEngine
             EngineHost.Destroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            EngineHost.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -147,15 +108,6 @@ namespace UnityEngine
             return EngineHost.Clone(original, parent, instantiateInWorldSpace);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent = null)
-        {
-            Object copy = EngineHost.Clone(original, parent, true);
-            Transform t = copy is GameObject g ? g.transform : ((Component)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
@@ -166,26 +118,6 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, parent, worldPositionStays);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (GameObject root in EngineHost.RootObjects())
-            {
-                found.AddRange(root.GetComponentsInChildren<T>());
-            }
-            return found.ToArray();
-        }
     }
 
     public sealed class GameObject : Object
@@ -317,54 +249,27 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = tr; t != null; t = t.parentT)
-            {
-                if (includeInactive || t.go.activeInHierarchy)
-                {
-                    list.AddRange(t.go.GetComponents<T>());
-                }
-            }
-            return list.ToArray();
-        }
-
         public static GameObject Find(string name)
         {
-            string path = name.TrimStart('/');
-            int slash = path.IndexOf('/');
             foreach (Transform root in EngineHost.roots.ToArray())
             {
-                if (!root.go.activeInHierarchy)
+                GameObject found = name.Contains('/') ? FindPath(root, name.TrimStart('/')) : FindByName(root, name);
+                if (found != null && found.activeInHierarchy)
                 {
-                    continue;
-                }
-                if (slash >= 0)
-                {
-                    Transform t = root.go.name == path.Substring(0, slash) ? root.Find(path.Substring(slash + 1)) : null;
-                    if (t != null && t.go.activeInHierarchy)
-                    {
-                        return t.go;
-                    }
-                }
-                else if (name.StartsWith("/"))
-                {
-                    if (root.go.name == path)
-                    {
-                        return root.go;
-                    }
-                }
-                else
-                {
-                    GameObject found = FindByName(root, name);
-                    if (found != null)
-                    {
-                        return found;
-                    }
+                    return found;
                 }
             }
             return null;
+        }
+
+        static GameObject FindPath(Transform root, string path)
+        {
+            int slash = path.IndexOf('/');
+            if (root.go.name != (slash < 0 ? path : path.Substring(0, slash)))
+            {
+                return null;
+            }
+            return slash < 0 ? root.go : root.Find(path.Substring(slash + 1))?.go;
         }
 
         static GameObject FindByName(Transform t, string name)
@@ -408,16 +313,6 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return go.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return go.GetComponentInChildren<T>(includeInactive);
@@ -433,10 +328,6 @@ namespace UnityEngine
             return go.GetComponentInParent<T>(includeInactive);
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return go.GetComponentsInParent<T>(includeInactive);
-        }
     }
 
     public class Transform : Component, IEnumerable
@@ -458,8 +349,6 @@ namespace UnityEngine
             get { return parentT; }
             set { SetParent(value, true); }
         }
-
-        public Transform root => parentT == null ? this : parentT.root;
 
         public int childCount => children.Count;
 
@@ -491,18 +380,6 @@ namespace UnityEngine
         {
             get { return parentT == null ? localRot : parentT.rotation * localRot; }
             set { localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRot = Quaternion.Euler(value); }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public void SetParent(Transform p)
@@ -557,18 +434,6 @@ namespace UnityEngine
             return t;
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentT)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public int GetSiblingIndex()
         {
             return Siblings.IndexOf(this);
@@ -579,11 +444,6 @@ namespace UnityEngine
             List<Transform> list = Siblings;
             list.Remove(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         public void SetAsLastSibling()
@@ -599,16 +459,8 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
-        }
-
         internal Vector2 size;
         internal Vector2 pivotValue = new Vector2(0.5f, 0.5f);
-        internal Vector2 anchorMinValue = new Vector2(0.5f, 0.5f);
-        internal Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -634,24 +486,7 @@ namespace UnityEngine
             set { pivotValue = value; }
         }
 
-        public Vector2 anchorMin
-        {
-            get { return anchorMinValue; }
-            set { anchorMinValue = value; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return anchorMaxValue; }
-            set { anchorMaxValue = value; }
-        }
-
         public Rect rect => new Rect(-size.x * pivotValue.x, -size.y * pivotValue.y, size.x, size.y);
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float value)
-        {
-            size = axis == Axis.Horizontal ? new Vector2(value, size.y) : new Vector2(size.x, value);
-        }
     }
 
     public class Behaviour : Component
@@ -730,18 +565,6 @@ namespace UnityEngine
         {
             return position;
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return position;
-        }
-    }
-
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -749,15 +572,5 @@ namespace UnityEngine
     {
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
-        public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
-    }
-
-    public sealed class CanvasGroup : Behaviour
-    {
-        public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static string pendingScene;
         static AsyncOperation pendingSceneOp;
-        internal static string activeScene = "";
         static bool inFrame;
         static bool inEndOfFrame;
 
@@ -47,7 +46,6 @@ namespace UnityEngine
                     DestroyNow(root.go);
                 }
             }
-            activeScene = name;
             build();
         }
 
@@ -136,7 +134,6 @@ namespace UnityEngine
             keysDown.Clear();
             keysPressed.Clear();
             pendingScene = null;
-            activeScene = "";
             Time.Reset();
             Application.QuitRequested = false;
             Screen.width = 1080;
@@ -420,6 +417,7 @@ namespace UnityEngine
             {
                 roots.Add(copy.tr);
                 copy.tr.localPos = source.tr.position;
+                copy.tr.localRot = source.tr.rotation;
             }
             if (copy.activeInHierarchy)
             {
@@ -552,6 +550,7 @@ namespace UnityEngine
         }
     }
 
+#pragma warning disable SYSLIB0050
     static class Serialization
     {
         static bool IsEngine(Type t)
@@ -577,7 +576,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            return (IsEngine(t) && t.IsValueType) || t.IsDefined(typeof(SerializableAttribute), false);
+            return (IsEngine(t) && t.IsValueType) || (t.Attributes & TypeAttributes.Serializable) != 0;
         }
 
         static Type Element(Type t)
@@ -685,6 +684,8 @@ namespace UnityEngine
         }
     }
 
+#pragma warning restore SYSLIB0050
+
     public class YieldInstruction
     {
     }
@@ -703,58 +704,6 @@ namespace UnityEngine
         }
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current => null;
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => predicate();
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            until = Time.realtimeSinceStartup + time;
-        }
-
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
@@ -771,47 +720,34 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
 
         internal void Complete()
         {
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 
     public static class Time
     {
         internal static double now;
-        static double unscaledNow;
-        static double realNow;
 
         public static float time => (float)now;
         public static float deltaTime { get; private set; }
-        public static float unscaledTime => (float)unscaledNow;
-        public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup => (float)realNow;
+        public static float realtimeSinceStartup => (float)now;
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
-            deltaTime = dt * timeScale;
-            now += deltaTime;
-            unscaledNow += dt;
-            realNow += dt;
+            deltaTime = dt;
+            now += dt;
         }
 
         internal static void Reset()
         {
-            now = unscaledNow = realNow = 0;
-            deltaTime = unscaledDeltaTime = 0;
+            now = 0;
+            deltaTime = 0;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 
@@ -826,26 +762,13 @@ namespace UnityEngine
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         Delete = 127,
-        KeypadEnter = 271,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        Home = 278,
-        End = 279,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
         Menu = 319
     }
 
     public static class Input
     {
-        public static bool anyKeyDown => EngineHost.keysDown.Count > 0;
-
         public static bool GetKeyDown(KeyCode key)
-        {
-            return EngineHost.keysDown.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
         {
             return EngineHost.keysDown.Contains(key);
         }
@@ -864,38 +787,14 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
-    public enum LogType
-    {
-        Error,
-        Assert,
-        Warning,
-        Log,
-        Exception
-    }
-
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
         public static bool QuitRequested;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
-        public static string persistentDataPath => EngineHost.SaveFolder ?? ".";
-        public static event LogCallback logMessageReceived;
 
         public static void Quit()
         {
             QuitRequested = true;
-        }
-
-        public static void OpenURL(string url)
-        {
-            Debug.Log("OpenURL: " + url);
-        }
-
-        internal static void Log(string condition, string stackTrace, LogType type)
-        {
-            logMessageReceived?.Invoke(condition, stackTrace, type);
         }
     }
 
@@ -909,70 +808,38 @@ namespace UnityEngine
     {
         public static void Log(object message, Object context = null)
         {
-            Write(LogType.Log, message, "");
+            Write("Log", message);
         }
 
         public static void LogWarning(object message, Object context = null)
         {
-            Write(LogType.Warning, message, "");
+            Write("Warning", message);
         }
 
         public static void LogError(object message, Object context = null)
         {
-            Write(LogType.Error, message, "");
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write(LogType.Log, string.Format(format, args), "");
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            Write(LogType.Warning, string.Format(format, args), "");
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            Write(LogType.Error, string.Format(format, args), "");
+            Write("Error", message);
         }
 
         public static void LogException(Exception exception, Object context = null)
         {
-            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+            Write("Exception", exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace);
         }
 
-        static void Write(LogType type, object message, string stackTrace)
+        static void Write(string kind, object message)
         {
-            string text = message == null ? "Null" : message.ToString();
-            Console.WriteLine("[" + type + "] " + text + (stackTrace.Length > 0 ? "\n" + stackTrace : ""));
-            Application.Log(text, stackTrace, type);
+            Console.WriteLine("[" + kind + "] " + (message == null ? "Null" : message.ToString()));
         }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             return EngineHost.RequestScene(sceneName);
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            EngineHost.RequestScene(sceneName);
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene { name = EngineHost.activeScene };
         }
     }
 }

@@ -1,2 +1,0 @@
-// Stand-in for Unity (temporary)
-namespace UnityEngine { }
