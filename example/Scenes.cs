@@ -187,7 +187,14 @@ public static class Scenes
 
     static void Dialogs()
     {
-        Add<UIDialog>(Root("UIDialog"));
+        UIDialog dialog = Root("UIDialog").AddComponent<UIDialog>();
+        dialog.dialogRoot = Node("dialogRoot", dialog.transform, false);
+        dialog.text_title = Child<Text>(dialog.dialogRoot.transform, "text_title");
+        dialog.text_msg = Child<Text>(dialog.dialogRoot.transform, "text_msg");
+        dialog.btn_ok = Child<Button>(dialog.dialogRoot.transform, "btn_ok");
+        dialog.btn_cancel = Child<Button>(dialog.dialogRoot.transform, "btn_cancel");
+        dialog.loadingRoot = Node("loadingRoot", dialog.transform, false);
+        dialog.text_loading = Child<Text>(dialog.loadingRoot.transform, "text_loading");
         UIWindowTips tips = Root("UIWindowTips").AddComponent<UIWindowTips>();
         tips.Image = Node("Image", tips.transform, false);
         Child<Text>(tips.Image.transform, "Text");

@@ -1,0 +1,69 @@
+// Rules the boards rest on: generated boards are valid and seeded, the banned-word check holds.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BoardRulesTests
+{
+    /// <summary>Every clue (non-zero) repeats in no row, column or block of the size x size board.</summary>
+    static void AssertValid(int[] cells, int size, int blockRows, int blockColumns)
+    {
+        for (int a = 0; a < cells.Length; a++)
+        {
+            for (int b = a + 1; b < cells.Length; b++)
+            {
+                if (cells[a] == 0 || cells[a] != cells[b])
+                {
+                    continue;
+                }
+                int ra = a / size, ca = a % size, rb = b / size, cb = b % size;
+                Assert.False(ra == rb, "row " + ra + " repeats " + cells[a]);
+                Assert.False(ca == cb, "column " + ca + " repeats " + cells[a]);
+                Assert.False(ra / blockRows == rb / blockRows && ca / blockColumns == cb / blockColumns, "a block repeats " + cells[a]);
+            }
+        }
+    }
+
+    [Theory]
+    [InlineData(0, 4, 2, 2)]
+    [InlineData(1, 6, 2, 3)]
+    [InlineData(2, 9, 3, 3)]
+    [InlineData(3, 9, 3, 3)]
+    [InlineData(4, 9, 3, 3)]
+    public void RandomMapIsValidAndSeeded(int type, int size, int blockRows, int blockColumns)
+    {
+        string map = GameCore.Instance.CreateRandomMap(1234, type);
+        Assert.Equal(size * size, map.Length);
+        int[] cells = map.Select(c => c - '0').ToArray();
+        Assert.All(cells, v => Assert.InRange(v, 0, size));
+        Assert.Contains(cells, v => v != 0);
+        AssertValid(cells, size, blockRows, blockColumns);
+        Assert.Equal(map, GameCore.Instance.CreateRandomMap(1234, type));
+        Assert.NotEqual(map, GameCore.Instance.CreateRandomMap(98765, type));
+    }
+
+    [Fact]
+    public void SudokuCoreGridIsValidSeededAndHarderByLevel()
+    {
+        int[] Grid(int seed, int level)
+        {
+            int[,] g = new SudokuCore(seed, level).mySudoku();
+            return Enumerable.Range(0, 81).Select(i => g[i / 9, i % 9]).ToArray();
+        }
+        int[] easy = Grid(77, 1);
+        AssertValid(easy, 9, 3, 3);
+        Assert.Equal(easy, Grid(77, 1));
+        Assert.NotEqual(easy, Grid(78, 1));
+        Assert.True(Grid(77, 3).Count(v => v != 0) < easy.Count(v => v != 0));
+        Assert.Equal(81, GameUtils.CreateRandomSudu(5, 2).Length);
+    }
+
+    [Fact]
+    public void StrCheckRefusesABannedWord()
+    {
+        EngineHost.ResourcesFolder = Scenes.FindResources();
+        string banned = AssetManager.Instance.LoadText("ppword").Split('\n')[0].Trim();
+        Assert.False(GameUtils.StrCheck("abc" + banned + "xyz"));
+        Assert.True(GameUtils.StrCheck("好玩家"));
+    }
+}
