@@ -7,7 +7,8 @@
  *   drag PATH DY          drags a scroll list by DY (positive pulls the content down)
  *   wait SECONDS          lets the game run
  *   show                  prints every active Text with its path (the renderer's stand-in)
- * PATH is an object path such as Canvas_Main_New/Panel_Main/btnContinue, or its last parts.
+ * PATH is an object path such as Canvas_Main_New/Panel_Main/btnContinue, or its last parts;
+ * PATH#N picks the N-th shown object of that name (Key(Clone)#3 is the third key).
  */
 using System;
 using System.Collections.Generic;
@@ -90,23 +91,40 @@ public static class Commands
             {
                 if (!string.IsNullOrEmpty(text.text))
                 {
-                    list.Add(PathOf(text.transform) + ": " + text.text.Replace("\n", "\\n"));
+                    list.Add(PathOf(text.transform) + ": " + text.text.Replace("\n", "\\n") + Tint(text.transform.parent));
                 }
             }
         }
         return list;
     }
 
+    /// <summary>" [r,g,b]" when the image behind a text is tinted (selected, red for an error), else "".</summary>
+    static string Tint(Transform parent)
+    {
+        Image image = parent == null ? null : parent.GetComponent<Image>();
+        if (image == null || image.color == Color.white)
+        {
+            return string.Empty;
+        }
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, " [{0:0.##},{1:0.##},{2:0.##}]", image.color.r, image.color.g, image.color.b);
+    }
+
     /// <summary>The object at PATH; an active one is preferred when several end with it.</summary>
     public static GameObject Find(string path)
     {
+        int nth = 0;
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+        {
+            path = path.Substring(0, hash);
+        }
         var all = new List<Transform>();
         foreach (GameObject root in EngineHost.RootObjects())
         {
             all.AddRange(root.GetComponentsInChildren<Transform>(true));
         }
         var found = all.Where(t => PathOf(t) == path || PathOf(t).EndsWith("/" + path)).ToList();
-        Transform best = found.FirstOrDefault(t => t.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
+        Transform best = nth > 0 ? found.Where(t => t.gameObject.activeInHierarchy).ElementAtOrDefault(nth - 1) : found.FirstOrDefault(t => t.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
         if (best == null)
         {
             throw new ArgumentException("no object " + path);

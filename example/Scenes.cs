@@ -106,6 +106,7 @@ public static class Scenes
         UIMainGameWindow gameWindow = Window<UIMainGameWindow>("Canvas_Main_Game", root, false);
         gameWindow.nightMask = nightMask;
         gameWindow.slider_net = Add<UIPanelDuiZhanTop>(Node("slider_net", gameWindow.transform));
+        Child<Text>(gameWindow.slider_net.back_timer.transform, "Text");
         Fill(gameWindow);
         List<ChessBoard4x4> boards = new List<ChessBoard4x4> { Board(gameWindow.transform, 4, 2, 2), Board(gameWindow.transform, 6, 2, 3), Board(gameWindow.transform, 9, 3, 3) };
         UIKeyBoard keyboard = Panel<UIKeyBoard>("Panel_KeyBoard", gameWindow.transform);

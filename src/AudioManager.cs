@@ -28,7 +28,7 @@ public class AudioManager : MonoBehaviour
     void Awake()
     {
         instance = this;
-        isOn = PlayerData.GetUserMate("audio") != "false";
+        isOn = PlayerData.GetUserMate("audio").ToLower() != "false";
         if (audioSource == null)
         {
             audioSource = gameObject.AddComponent<AudioSource>();

@@ -474,7 +474,7 @@ public  class UIKeyBoard : UIPanel
 
     /// <summary>
     /// Outside Classical mode, restores every key's normal sprite and white colour but leaves text
-    /// colour untouched. It also flips TipsKey.isFlag and resets the tip sprite to "light" except
+    /// colour untouched. It also clears TipsKey.isFlag and resets the tip sprite to "light" except
     /// in Net mode; with no tip key, it hides itemRoot instead.
     /// </summary>
     private void InitKeyDefaultColor()
@@ -488,7 +488,7 @@ public  class UIKeyBoard : UIPanel
         }
         if (TipsKey != null)
         {
-            TipsKey.isFlag = !TipsKey.isFlag;
+            TipsKey.isFlag = false;
             if (GameMain.Instance.gameMode != GameMode.Net)
             {
                 TipsKey.SetSprite(AssetManager.Instance.LoadSprite("light"));

@@ -253,6 +253,7 @@ public class UIPanelMainUI : UIPanel
 
         if (isContinue)
         {
+            btnContinue.gameObject.SetActive(true);
             string lastLevelStr = PlayerData.GetUserMate("lastLevel");
             if (lastLevelStr != string.Empty) {
                 UnityEngine.Debug.LogError(lastLevelStr);
