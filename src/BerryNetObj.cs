@@ -10,7 +10,7 @@ using UnityEngine;
 public class BerryNetObj : MonoBehaviour
 {
     private static BerryNetObj instance;
-    private static HttpClient client = new HttpClient();
+    private static HttpClient client = new HttpClient { DefaultRequestHeaders = { ConnectionClose = true } };
     private ConcurrentQueue<Action> replies = new ConcurrentQueue<Action>();
 
     public static BerryNetObj Instance

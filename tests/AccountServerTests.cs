@@ -67,11 +67,12 @@ public class AccountServerTests
         int gold = PlayerData.userinfo.glod;
         game.Do("call Panel_Main.ADreward");
         Assert.True(game.RunUntil(() => game.TextAt("Panel_Main/textGoldCount") != gold.ToString()));
+        game.RunUntil(() => false, 1);
         game.Get<UIPanelMainUI>("Panel_Main").mailFlag.SetActive(true);
-        PlayerData.Scoreguoguan = PlayerData.ScoreZhengdian = -1;
+        PlayerData.userinfo.glod = PlayerData.Scoreguoguan = PlayerData.ScoreZhengdian = -1;
         game.Do("call UIController.StartGame 4_1");
         game.Do("call UIController.BackMainUI");
-        Assert.True(game.RunUntil(() => PlayerData.userinfo.glod != gold));
+        Assert.True(game.RunUntil(() => PlayerData.userinfo.glod > gold));
         Assert.Equal(game.TextAt("Panel_Main/textGoldCount"), PlayerData.userinfo.glod.ToString());
         Assert.False(game.Get<UIPanelMainUI>("Panel_Main").mailFlag.activeSelf);
         Assert.Equal(0, PlayerData.Scoreguoguan);
