@@ -67,7 +67,6 @@ public class AccountServerTests
         int gold = PlayerData.userinfo.glod;
         game.Do("call Panel_Main.ADreward");
         Assert.True(game.RunUntil(() => game.TextAt("Panel_Main/textGoldCount") != gold.ToString()));
-        game.RunUntil(() => false, 1);
         game.Get<UIPanelMainUI>("Panel_Main").mailFlag.SetActive(true);
         PlayerData.userinfo.glod = PlayerData.Scoreguoguan = PlayerData.ScoreZhengdian = -1;
         game.Do("call UIController.StartGame 4_1");

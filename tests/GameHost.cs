@@ -39,7 +39,7 @@ public sealed class GameHost
         if (toMainMenu)
         {
             Assert.True(RunUntil(() => GameObject.Find("Panel_Main") != null, 15), "the main menu did not show");
-            Wait(0.5f);
+            RunUntil(() => false, 0.5f); // the menu's own requests are answered before the test acts
         }
     }
 
