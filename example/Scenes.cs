@@ -415,10 +415,6 @@ public static class Scenes
                 Child<Text>(go.transform, "Text").text = go.name;
             }
         }
-        else if (c is Slider slider)
-        {
-            slider.maxValue = 1;
-        }
         Fill(c);
         return c;
     }

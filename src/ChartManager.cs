@@ -40,10 +40,7 @@ public class ChartManager
                 texts[parts[0]] = new string[] { parts[1].Replace("\\n", "\n"), parts[2].Replace("\\n", "\n") };
             }
         }
-        if (PlayerData.GetUserMate("lang") == string.Empty)
-        {
-            PlayerData.PutUserMate("lang", langs[0]);
-        }
+        // SetLangText keeps the language, so an unset "lang" is stored as zh_CN here.
         SetLangText(PlayerData.GetUserMate("lang"));
     }
 

@@ -16,10 +16,7 @@ public class BoardRulesTests
                 {
                     continue;
                 }
-                int ra = a / size, ca = a % size, rb = b / size, cb = b % size;
-                Assert.False(ra == rb, "row " + ra + " repeats " + cells[a]);
-                Assert.False(ca == cb, "column " + ca + " repeats " + cells[a]);
-                Assert.False(ra / blockRows == rb / blockRows && ca / blockColumns == cb / blockColumns, "a block repeats " + cells[a]);
+                Assert.False(SinglePlayerTests.Sees(a, b, size, blockRows, blockColumns), "cells " + a + " and " + b + " share a row, column or block with " + cells[a]);
             }
         }
     }

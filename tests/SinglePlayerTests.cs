@@ -48,7 +48,7 @@ public class SinglePlayerTests
     }
 
     /// <summary>Both in the same row, column or block of a board of blocks br x bc.</summary>
-    static bool Sees(int a, int b, int n, int br, int bc)
+    internal static bool Sees(int a, int b, int n, int br, int bc)
     {
         return a / n == b / n || a % n == b % n || (a / n / br == b / n / br && a % n / bc == b % n / bc);
     }
