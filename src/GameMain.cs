@@ -227,13 +227,36 @@ public class GameMain : MonoBehaviour
             levelFinish.Display();
             levelFinish.SetProgress(completed + "/" + currentLevels.Count);
             levelFinish.SetTime(GameUtils.IntToTiemrStr(gameTime));
+            ReportResult("passlevel", currentMode, completed);
         }
         else if (gameMode == GameMode.ZHENGDIAN)
         {
             levelFinish.Display();
             levelFinish.SetTime(GameUtils.IntToTiemrStr(gameTime));
+            if (PlayerData.intlevel != null && PlayerData.intlevel.levelCode == currentLevel)
+            {
+                ReportResult("wholelevelresult", PlayerData.intlevel.nid, PlayerData.intlevel.levelCode, int.Parse(currentMode), gameTime);
+            }
         }
         SaveLevelProgress(true);
+    }
+
+    /// <summary>
+    /// Tells the server a result: the user's uid, then the values in order. Nothing waits for the
+    /// reply.
+    /// </summary>
+    private void ReportResult(string route, params object[] values)
+    {
+        BerryNetObj.Instance.HttpPostBytes(HttpUrls.GetURL(route), (b) => { }, (e) => { }, () =>
+        {
+            MessageData msg = new MessageData();
+            msg.AddInt(PlayerData.userinfo.uid);
+            foreach (object value in values)
+            {
+                msg.AddObject(value);
+            }
+            return msg;
+        });
     }
 
     /// <summary>

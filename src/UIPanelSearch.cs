@@ -62,7 +62,7 @@ public class UIPanelSearch : UIPanel {
                         Shut();
                         HWindowManager.Instance.GetWindow("Canvas_Main_Game").Display();
                         GameMain.Instance.SetGameMode(currentLevelSelect + string.Empty);
-                        string mapReg = GameCore.Instance.CreateRandomMap(levelCode, currentLevelSelect);
+                        string mapReg = currentLevelSelect <= 1 ? GameCore.Instance.CreateRandomMap(levelCode, currentLevelSelect) : GameUtils.CreateRandomSudu(levelCode, currentLevelSelect - 1);
                         GameMain.Instance.StartGame(0, false, mapReg, levelCode);
                     }
                 },

@@ -191,17 +191,19 @@ public class AccountServerTests
         game.Do("call Panel_zhngdianlist.Display");
         Assert.Equal(GameHost.T("10036"), game.TextAt("Panel_zhngdianlist/text_title"));
         Assert.True(game.RunUntil(() => Items<UIZhengdianItem>(panel.listview).Length == 10));
-        UIZhengdianItem last = Items<UIZhengdianItem>(panel.listview).Last();
+        UIZhengdianItem first = Items<UIZhengdianItem>(panel.listview).First();
         string hour = DateTime.Now.ToString("yyMMddHH", CultureInfo.InvariantCulture);
-        Assert.Equal("#" + hour + "   " + DateTime.Now.Hour + GameHost.T("10051"), last.txt_levelID.text);
-        Assert.Equal("0 " + GameHost.T("10111"), last.txt_challangeNums.text);
-        Assert.Equal(GameHost.T("10049") + "0", last.txt_FinishNums.text);
-        Assert.Equal(GameHost.T("10011"), last.txt_isComplete.text);
-        Assert.Equal(GameHost.T("10050"), last.ranks[0].transform.Find("Text_Name").GetComponent<Text>().text);
+        Assert.Equal("#" + hour + "   " + DateTime.Now.Hour + GameHost.T("10051"), first.txt_levelID.text);
+        Assert.Equal("0 " + GameHost.T("10111"), first.txt_challangeNums.text);
+        Assert.Equal(GameHost.T("10049") + "0", first.txt_FinishNums.text);
+        Assert.Equal(GameHost.T("10011"), first.txt_isComplete.text);
+        Assert.Equal(GameHost.T("10050"), first.ranks[0].transform.Find("Text_Name").GetComponent<Text>().text);
         game.Wait(0.2f);
         game.Do("drag Panel_zhngdianlist/listview -400");
         Assert.True(game.RunUntil(() => Items<UIZhengdianItem>(panel.listview).Length == 20));
-        Assert.NotEqual(last.txt_levelID.text, Items<UIZhengdianItem>(panel.listview).Last().txt_levelID.text);
+        // Newest first on each page, and the next page holds the hours before.
+        string[] ids = Items<UIZhengdianItem>(panel.listview).Select(x => x.txt_levelID.text.Substring(1, 8)).ToArray();
+        Assert.Equal(ids.OrderByDescending(x => x), ids);
         game.Do("drag Panel_zhngdianlist/listview 8000");
         Assert.True(game.RunUntil(() => Items<UIZhengdianItem>(panel.listview).Length == 10));
         game.Wait(0.1f);
@@ -209,6 +211,45 @@ public class AccountServerTests
         Assert.False(panel.gameObject.activeSelf);
         Assert.True(game.Get<HWindowBase>("Canvas_Main_Game").gameObject.activeSelf);
         Assert.Equal(GameCore.Instance.CreateRandomMap(PlayerData.intlevel.levelCode, 1), Board(game, 6));
+    }
+
+    /// <summary>A finished on-the-hour board shows on its list item; a slower player ranks below.</summary>
+    [Fact]
+    public void OnTheHourFinishShowsOnItsListItem()
+    {
+        var game = new GameHost();
+        UIPanelZhengDian panel = game.Get<UIPanelZhengDian>("Panel_zhngdianlist");
+        game.Do("call Panel_zhngdianlist.SetLevelCode 0");
+        game.Do("call Panel_zhngdianlist.Display");
+        Assert.True(game.RunUntil(() => Items<UIZhengdianItem>(panel.listview).Length == 10));
+        game.Wait(0.1f);
+        game.Do("click ZhengdianItem(Clone)/btn_start");
+        int[] board = SinglePlayerTests.Board(game, 4);
+        int[] solved = (int[])board.Clone();
+        Assert.True(SinglePlayerTests.Solve(solved, 4, 2, 2));
+        for (int i = 0; i < board.Length; i++)
+        {
+            if (board[i] == 0)
+            {
+                SinglePlayerTests.Put(game, 4, i, (char)('0' + solved[i]));
+            }
+        }
+        int time = (int)TimeSpan.ParseExact(game.TextAt("Panel_LevelFinish/text_time"), @"mm\:ss", CultureInfo.InvariantCulture).TotalSeconds;
+        var other = new MessageData();
+        foreach (int value in new[] { 99999, PlayerData.intlevel.nid, PlayerData.intlevel.levelCode, 0, time + 1 })
+        {
+            other.AddInt(value);
+        }
+        new System.Net.Http.HttpClient().PostAsync(HttpUrls.GetURL("wholelevelresult"), new System.Net.Http.ByteArrayContent(other.ToDataBytes())).Result.EnsureSuccessStatusCode();
+        game.Do("call UIController.BackMainUI");
+        game.Do("call Panel_zhngdianlist.Display");
+        Assert.True(game.RunUntil(() => Items<UIZhengdianItem>(panel.listview).Length == 10));
+        UIZhengdianItem item = Items<UIZhengdianItem>(panel.listview).First();
+        Assert.Equal("2 " + GameHost.T("10111"), item.txt_challangeNums.text);
+        Assert.Equal(GameHost.T("10049") + time, item.txt_FinishNums.text);
+        Assert.Equal(GameHost.T("10034") + "1", item.txt_isComplete.text);
+        Assert.Equal(new[] { GameHost.T("10112"), "Player99999" }, item.ranks.Take(2).Select(r => r.transform.Find("Text_Name").GetComponent<Text>().text));
+        Assert.Equal(time + 1 + string.Empty, item.ranks[1].transform.Find("Text_Time").GetComponent<Text>().text);
     }
 
     [Fact]
@@ -241,19 +282,31 @@ public class AccountServerTests
     public void WholeSearchStartsTheBoardOfTheHourOrSaysNotFound()
     {
         var game = new GameHost();
+        string hour = DateTime.Now.ToString("yyMMddHH", CultureInfo.InvariantCulture);
+        game.Do("call Panel_zhngdianlist.SetLevelCode 2");
+        game.Do("call Panel_zhngdianlist.Display");
+        Assert.True(game.RunUntil(() => Items<UIZhengdianItem>(game.Get<UIPanelZhengDian>("Panel_zhngdianlist").listview).Length > 0));
+        game.Wait(0.1f);
+        game.Do("click ZhengdianItem(Clone)/btn_start");
+        string listBoard = Board(game, 9);
+        game.Do("call UIController.BackMainUI");
         game.Do("call Canvas_Main_New.OpenPanel Panel_Search");
         game.Do("click tr_mode/Toggle_1");
+        // An unknown id, and types with no on-the-hour boards, are not found.
+        foreach (string search in new[] { "2 99999999", "5 " + hour, "6 " + hour, "7 " + hour })
+        {
+            game.Do("click tr_level/Toggle_" + search.Split(' ')[0]);
+            game.Do("type input_sort " + search.Split(' ')[1]);
+            game.Do("click btn_search");
+            Assert.True(game.RunUntil(() => game.Dialog() != null));
+            Assert.Equal(GameHost.T("10132"), game.Dialog());
+            game.Do(Ok);
+        }
         game.Do("click tr_level/Toggle_2");
-        game.Do("type input_sort 99999999");
-        game.Do("click btn_search");
-        Assert.True(game.RunUntil(() => game.Dialog() != null));
-        Assert.Equal(GameHost.T("10132"), game.Dialog());
-        game.Do(Ok);
-        game.Do("type input_sort " + DateTime.Now.ToString("yyMMddHH", CultureInfo.InvariantCulture));
+        game.Do("type input_sort " + hour);
         game.Do("click btn_search");
         Assert.True(game.RunUntil(() => game.Get<HWindowBase>("Canvas_Main_Game").gameObject.activeSelf));
-        Assert.NotEqual(0, GameMain.Instance.currentLevel);
-        Assert.Equal(GameCore.Instance.CreateRandomMap(GameMain.Instance.currentLevel, 2), Board(game, 9));
+        Assert.Equal(listBoard, Board(game, 9));
     }
 
     [Fact]
@@ -275,7 +328,7 @@ public class AccountServerTests
         UIRankPassItem[] items = Items<UIRankPassItem>(panel.listview);
         Assert.Equal(new[] { "冠军", "亚军", "季军", "第4名" }, items.Take(4).Select(x => x.txt_rank.text));
         Assert.All(items, x => Assert.NotEmpty(x.txt_nickName.text));
-        Assert.All(items, x => Assert.StartsWith("四宫 第", x.txt_passinfo.text));
+        Assert.All(items, x => Assert.Contains(" 第", x.txt_passinfo.text));
         int place = int.Parse(panel.text_bottom_rank.text.Trim('第', '名'));
         Assert.True(place > 11);
         Assert.Equal("总积分：0", panel.text_bottom_totalScore.text);
@@ -336,6 +389,33 @@ public class AccountServerTests
         Assert.Equal(GameHost.T("10144"), again.Dialog());
         Assert.Equal(uid, PlayerData.userinfo.uid);
         Assert.Equal("true", PlayerData.GetUserMate("weixin"));
+    }
+
+    /// <summary>A finished challenge level shows on my rank row and comes back with a Google restore.</summary>
+    [Fact]
+    public void ChallengeProgressShowsOnTheRankAndComesBackOnRestore()
+    {
+        var game = new GameHost();
+        game.Do("call UIController.StartGame 4_1");
+        GameLevel level = GameMain.Instance.level4[0];
+        for (int i = 0; i < level.puzzle.Length; i++)
+        {
+            if (level.puzzle[i] == '0')
+            {
+                SinglePlayerTests.Put(game, 4, i, level.answer[i]);
+            }
+        }
+        game.Do("call UIController.BackMainUI");
+        game.Do("call UIController.WeixinLogin");
+        Assert.True(game.RunUntil(() => game.Dialog() != null));
+        game.Do(Ok);
+        game.Do("call Canvas_Main_New.OpenPanel Panel_Rank");
+        Assert.True(game.RunUntil(() => game.Get<UIPanelRankPass>("Panel_Rank").text_bottom_progress.text == "四宫 第1"));
+        var again = new GameHost(saveFolder: Path.Combine(Path.GetTempPath(), "sudoku-test-" + Guid.NewGuid().ToString("N")));
+        Assert.Equal(string.Empty, PlayerData.GetUserMate("4_1"));
+        again.Do("call UIController.WeixinLogin");
+        Assert.True(again.RunUntil(() => again.Dialog() != null));
+        Assert.Equal("1", PlayerData.GetUserMate("4_1"));
     }
 
     [Fact]

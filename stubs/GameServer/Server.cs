@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using BerryServer.Lib.Utils;
@@ -28,6 +29,7 @@ namespace GameServer
             public DateTime day;
             public int adsLeft;
             public HashSet<string> adLevels = new HashSet<string>();
+            public Numlevel numlevel = new Numlevel();
         }
 
         readonly int httpPort;
@@ -44,6 +46,8 @@ namespace GameServer
         readonly Dictionary<string, int> devices = new Dictionary<string, int>();
         readonly Dictionary<string, int> socials = new Dictionary<string, int>();
         readonly Dictionary<string, Intlevel> hourLevels = new Dictionary<string, Intlevel>();
+        // Best time of each player on an on-the-hour board, by the board's key.
+        readonly Dictionary<string, Dictionary<int, int>> hourResults = new Dictionary<string, Dictionary<int, int>>();
         int nextUid = 1;
 
         public Server(int httpPort = 5080, int matchPort = 5015, int roomPort = 5016)
@@ -185,8 +189,7 @@ namespace GameServer
                         if (socials.TryGetValue(social, out bound))
                         {
                             devices[device] = bound;
-                            // The server is told no level progress, so numlevel stays 0.
-                            reply.AddBean(new BnuserAndNumlevel { UserInfo = Find(bound).info });
+                            reply.AddBean(new BnuserAndNumlevel { UserInfo = Find(bound).info, numlevel = Find(bound).numlevel });
                         }
                         else
                         {
@@ -217,7 +220,7 @@ namespace GameServer
                         reply.AddInt(0); // the stand-in sends no mail
                         reply.AddInt(user.info.glod);
                         reply.AddInt(user.score);
-                        reply.AddInt(0); // no route reports on-the-hour results
+                        reply.AddInt(hourResults.Values.Count(r => r.ContainsKey(user.info.uid)));
                         break;
                     }
                 case "lookAdNum":
@@ -271,15 +274,15 @@ namespace GameServer
                     }
                 case "Wholechallengelevel":
                     {
-                        request.GetInt(); // uid: no results are reported, so state stays "0"
+                        int uid = request.GetInt();
                         int type = request.GetInt();
                         int page = request.GetInt();
-                        // Page 1 is the last ten hours, oldest first; page 2 the ten before.
-                        DateTime hour = DateTime.Today.AddHours(DateTime.Now.Hour - 10 * page);
+                        // Page 1 is the last ten hours, newest first; page 2 the ten before.
+                        DateTime hour = DateTime.Today.AddHours(DateTime.Now.Hour - 10 * (page - 1));
                         List<Intlevel2> levels = new List<Intlevel2>();
-                        for (int i = 1; i <= 10; i++)
+                        for (int i = 0; i < 10; i++)
                         {
-                            levels.Add(new Intlevel2 { intlevel = HourLevel(type, hour.AddHours(i)) });
+                            levels.Add(HourEntry(type, hour.AddHours(-i), uid));
                         }
                         reply.AddObject(levels);
                         break;
@@ -288,9 +291,38 @@ namespace GameServer
                     {
                         int type = request.GetInt();
                         DateTime hour;
+                        // On-the-hour boards are of types 0 to 4 only.
                         bool found = DateTime.TryParseExact(request.GetString(), "yyMMddHH", CultureInfo.InvariantCulture, DateTimeStyles.None, out hour)
-                            && hour <= DateTime.Now;
+                            && hour <= DateTime.Now && type <= 4;
                         reply.AddInt(found ? HourLevel(type, hour).levelCode : -1);
+                        break;
+                    }
+                case "wholelevelresult":
+                    {
+                        // uid, the board's nid and code, its type and the seconds taken; a
+                        // player's best time is kept.
+                        int uid = request.GetInt();
+                        int nid = request.GetInt();
+                        request.GetInt();
+                        string key = request.GetInt() + "/" + nid;
+                        int time = request.GetInt();
+                        if (!hourResults.ContainsKey(key))
+                        {
+                            hourResults[key] = new Dictionary<int, int>();
+                        }
+                        int best;
+                        hourResults[key][uid] = hourResults[key].TryGetValue(uid, out best) ? Math.Min(best, time) : time;
+                        reply.AddInt(1);
+                        break;
+                    }
+                case "passlevel":
+                    {
+                        // uid, the challenge mode key and the levels completed in it.
+                        Numlevel numlevel = Find(request.GetInt()).numlevel;
+                        string[] modes = { "4_1", "6_1", "9_1", "9_2", "9_3", "9_4", "9_5", "9_6" };
+                        FieldInfo field = typeof(Numlevel).GetFields()[Array.IndexOf(modes, request.GetString())];
+                        field.SetValue(numlevel, Math.Max((int)field.GetValue(numlevel), request.GetInt()));
+                        reply.AddInt(1);
                         break;
                     }
                 case "rankpass":
@@ -376,6 +408,32 @@ namespace GameServer
             return hourLevels[key];
         }
 
+        /// <summary>
+        /// The board with its results: players, best time, the first three and the asking user's
+        /// own place (state "0" until finished).
+        /// </summary>
+        Intlevel2 HourEntry(int type, DateTime hour, int uid)
+        {
+            Intlevel2 entry = new Intlevel2 { intlevel = HourLevel(type, hour) };
+            Dictionary<int, int> results;
+            if (!hourResults.TryGetValue(type + "/" + entry.intlevel.nid, out results))
+            {
+                return entry;
+            }
+            List<IntlevelUser> places = results.OrderBy(r => r.Value).ThenBy(r => r.Key)
+                .Select((r, i) => new IntlevelUser { index = i, uid = r.Key, nikename = Find(r.Key).info.nikename, avatar = Find(r.Key).info.avatar, time = r.Value }).ToList();
+            entry.intlevel.usernum = places.Count;
+            entry.intlevel.ptime = places[0].time;
+            IntlevelUser mine = places.Find(p => p.uid == uid);
+            entry.state = mine == null ? "0" : mine.index + 1 + string.Empty;
+            entry.list = places.Take(3).ToList();
+            if (mine != null && mine.index >= 3)
+            {
+                entry.list.Add(mine);
+            }
+            return entry;
+        }
+
         List<User> Ranking()
         {
             return users.Values.OrderByDescending(u => u.score).ThenBy(u => u.info.uid).ToList();
@@ -391,11 +449,13 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The per-mode progress fields stay 0: no route reports level progress.
+        /// A row of the rank, with the levels the user completed in each challenge mode.
         /// </summary>
         RankUserLevel RankEntry(User user, int index)
         {
-            return new RankUserLevel { index = index, uid = user.info.uid, nikename = user.info.nikename, avatar = user.info.avatar, score = user.score };
+            Numlevel n = user.numlevel;
+            return new RankUserLevel { index = index, uid = user.info.uid, nikename = user.info.nikename, avatar = user.info.avatar, score = user.score,
+                sigong = n.sigong, liugong = n.liugong, putong = n.putong, zhuanjia = n.zhuanjia, dashi = n.dashi, daoshi = n.daoshi, yinshi = n.yinshi, guoshou = n.guoshou };
         }
     }
 }
