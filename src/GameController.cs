@@ -500,6 +500,7 @@ public class GameController : MonoBehaviour
         ButtonIteractable(operationButtons[1], true);
         CancelSelectColor();
         UISelectItem item = GetUISelectItem(os.index);
+        OperationStep last = OperateionStepStack.FirstOrDefault(v1 => v1.index.EqulePos(os.index));
         if (os.type == 0)
         {
             item.SetTextValue(string.Empty);
@@ -507,16 +508,16 @@ public class GameController : MonoBehaviour
             {
                 OnOperateion(251,item.index.x * 9 + item.index.y, string.Empty);
             }
-            if (OperateionStepStack.Count > 0 && OperateionStepStack.Peek().type == 0)
+            if (last != null && last.type != 3)
             {
-                OperationStep os_1 = OperateionStepStack.Peek();
+                OperationStep os_1 = last;
                 UISelectItem item_1 = GetUISelectItem(os_1.index);
                 item_1.SetTextValue(os_1.value);
             }
 
-            if (OperateionStepStack.Count > 0 && OperateionStepStack.Peek().type == 3)
+            if (last != null && last.type == 3)
             {
-                OperationStep os_1 = OperateionStepStack.Peek();
+                OperationStep os_1 = last;
                 UISelectItem item_1 = GetUISelectItem(os_1.index);
                 for (int i = 0; i < os_1._params.Count; i++)
                 {
@@ -529,7 +530,7 @@ public class GameController : MonoBehaviour
         }
         else if (os.type == 1)
         {
-            os = OperateionStepStack.Peek();
+            os = last ?? new OperationStep(os.index, string.Empty, 1);
             if (os._params.Count > 0)
             {
                 for (int i = 0; i < os._params.Count; i++)
@@ -552,16 +553,16 @@ public class GameController : MonoBehaviour
             item.SetFlagValue(int.Parse(os.value), string.Empty);
             gm.uikeyboard.InitFlagInfo(item.GetFlagValue());
 
-            if (OperateionStepStack.Count > 0 && OperateionStepStack.Peek().type == 0)
+            if (last != null && last.type != 3)
             {
-                OperationStep os_1 = OperateionStepStack.Peek();
+                OperationStep os_1 = last;
                 UISelectItem item_1 = GetUISelectItem(os_1.index);
                 item_1.SetTextValue(os_1.value);
             }
 
-            if (OperateionStepStack.Count > 0 && OperateionStepStack.Peek().type == 3)
+            if (last != null && last.type == 3)
             {
-                OperationStep os_1 = OperateionStepStack.Peek();
+                OperationStep os_1 = last;
                 UISelectItem item_1 = GetUISelectItem(os_1.index);
                 for (int i = 0; i < os_1._params.Count; i++)
                 {

@@ -128,7 +128,8 @@ public class SinglePlayerTests
         Assert.True(Shown("Canvas_Main_Game/btn_next"));
     }
 
-    /// <summary>Job 3: pencil marks, undo and redo of marks and digits, clear.</summary>
+    /// <summary>Job 3: pencil marks, undo and redo of marks and digits, clear; undo after a step in
+    /// another cell brings back the cell's own earlier digit or marks, or empty.</summary>
     [Fact]
     public void PencilUndoRedoAndClearWorkOnACell()
     {
@@ -158,6 +159,27 @@ public class SinglePlayerTests
         Assert.Equal("2", g.TextAt(Cell(9, 2) + "/Text"));
         g.Do("click btn_clear");
         Assert.Equal("", g.TextAt(Cell(9, 2) + "/Text"));
+
+        g.Do("call UIController.BackMainUI");
+        g.Do("call UIController.StartGame 6_1");
+        Put(g, 6, 2, '6');
+        Put(g, 6, 4, '5');
+        Put(g, 6, 2, '1');
+        g.Do("click btn_undo");
+        Assert.Equal("6", g.TextAt(Cell(6, 2) + "/Text"));
+        g.Do("click btn_undo");
+        g.Do("click btn_undo");
+        Assert.Equal("", g.TextAt(Cell(6, 2) + "/Text"));
+        g.Do("click " + Cell(6, 2));
+        g.Do("click btn_flag");
+        g.Do("click Key(Clone)#1");
+        g.Do("click Key(Clone)#6");
+        g.Do("click btn_flag");
+        Put(g, 6, 4, '5');
+        Put(g, 6, 2, '6');
+        g.Do("click btn_undo");
+        Assert.Equal("", g.TextAt(Cell(6, 2) + "/Text"));
+        Assert.Equal("16", Marks(g, 6, 2));
     }
 
     /// <summary>Job 4: on a random 9x9 board the tip key tints the digits the cell can't take.</summary>
