@@ -126,7 +126,7 @@ public class UIController : MonoBehaviour
         }, delegate ()
         {
             
-            return iserror;
+            return iserror && GameController.Instance.GetEmptySelectItem() != null;
         }));
         
 

@@ -336,13 +336,18 @@ public class SinglePlayerTests
         Assert.True(Application.QuitRequested);
     }
 
-    /// <summary>Job 11: the test game fills in the level's answers and completes it.</summary>
+    /// <summary>Job 11: the test game fills in the level's answers, completes it and stops.</summary>
     [Fact]
     public void TestGameFillsTheAnswersAndCompletes()
     {
         var g = new GameHost();
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
         g.Do("call UIController.StartTestGame 9_1.0");
         g.Wait(2);
+        Console.SetOut(console);
+        Assert.DoesNotContain("[Exception]", log.ToString());
         Assert.Equal(GameMain.Instance.level9_1[0].answer, string.Concat(Board(g, 9)));
         Assert.Equal("1/" + GameMain.Instance.level9_1.Count, g.TextAt("Panel_LevelFinish/text_progerss"));
     }
