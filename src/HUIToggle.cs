@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
 /// <summary>
-/// An on/off toggle: a click flips isOn; a change shows or hides graphic and is reported
+/// An on/off toggle: a click flips isOn; graphic shows isOn, and a change is reported
 /// through onValueChanged.
 /// </summary>
 public class HUIToggle : MonoBehaviour, IPointerClickHandler
@@ -24,12 +24,12 @@ public class HUIToggle : MonoBehaviour, IPointerClickHandler
         }
         set
         {
+            graphic.SetActive(value);
             if (on == value)
             {
                 return;
             }
             on = value;
-            graphic.SetActive(on);
             onValueChanged.Invoke(on);
         }
     }

@@ -385,6 +385,7 @@ public class SinglePlayerTests
         Assert.False(KeyClicks(g));
         g.Do("call Canvas_Main_New.OpenPanel Panel_Setting");
         Assert.False(g.Get<HUIToggle>("toggle_sound").isOn);
+        Assert.False(g.Get<HUIToggle>("toggle_sound").graphic.activeSelf);
         g.Do("click toggle_sound");
         Assert.True(KeyClicks(g));
     }
