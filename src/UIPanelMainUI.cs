@@ -45,6 +45,7 @@ public class UIPanelMainUI : UIPanel
                 }
                 changeNamePanel.SetActive(false);
                 PlayerData.userinfo.nikename = inputChangeName.text;
+                PlayerData.SetUserInfo(PlayerData.userinfo);
                 textUsername.text = inputChangeName.text;
             }, (msg) =>
             {

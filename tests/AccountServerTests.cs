@@ -101,6 +101,9 @@ public class AccountServerTests
         Assert.True(game.RunUntil(() => game.Dialog() != null));
         Assert.Equal(GameHost.T("10079"), game.Dialog());
         Assert.Equal(name, game.TextAt("Panel_Main/textUsername"));
+
+        game = new GameHost(saveFolder: game.SaveFolder);
+        Assert.Equal(name, game.TextAt("Panel_Main/textUsername"));
     }
 
     [Theory]
