@@ -101,9 +101,9 @@ public class UIPanelRankPass : UIPanel, OnScrollChangeListener
             {
                 UIRankPassItem item = listview.AddItem().GetComponent<UIRankPassItem>();
                 item.txt_nickName.text = rankList[i].nikename;
-                item.txt_rank.text = rankList[i].index == 0 ? "冠军"
-                    : rankList[i].index == 1 ? "亚军"
-                    : rankList[i].index == 2 ? "季军"
+                item.txt_rank.text = rankList[i].index == 1 ? "冠军"
+                    : rankList[i].index == 2 ? "亚军"
+                    : rankList[i].index == 3 ? "季军"
                     : "第" + rankList[i].index + "名";
                 item.txt_totalScore.text = string.Empty + rankList[i].score;
                 item.SetIndex(rankList[i].index, rankList[i].uid == PlayerData.userinfo.uid);
@@ -312,7 +312,7 @@ public class UIPanelRankPass : UIPanel, OnScrollChangeListener
             uiLevelDetail.SetActive(true);
 
             UnityEngine.Transform rank = uiLevelDetail.transform.Find("Child").transform.Find("content");
-            rank.Find("Text_rank").GetComponent<UnityEngine.UI.Text>().text = "第" + i + "名";
+            rank.Find("Text_rank").GetComponent<UnityEngine.UI.Text>().text = "第" + rul.index + "名";
             rank.Find("Text_4").GetComponent<UnityEngine.UI.Text>().text = "四宫 " + rul.sigong;
             rank.Find("Text_6").GetComponent<UnityEngine.UI.Text>().text = "六宫 " + rul.liugong;
             rank.Find("Text_9_1").GetComponent<UnityEngine.UI.Text>().text = "普通 " + rul.putong;

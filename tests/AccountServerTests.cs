@@ -262,15 +262,21 @@ public class AccountServerTests
     [Fact]
     public void RankListPagesMyRankDetailAndRename()
     {
+        GameHost.StopServer();
         GameHost.StartServer();
-        for (int i = 0; i < 11; i++)
+        GameHost game = null;
+        for (int i = 0; i < 20; i++)
         {
-            // Other players sign in first, so this one is past the first page.
+            // On a fresh server nine players sign in before this one and ten after: it is 10th.
+            if (i == 9)
+            {
+                game = new GameHost();
+                continue;
+            }
             var body = new MessageData();
             body.AddString("other-" + Guid.NewGuid());
             new System.Net.Http.HttpClient().PostAsync(HttpUrls.GetURL("login"), new System.Net.Http.ByteArrayContent(body.ToDataBytes())).Result.EnsureSuccessStatusCode();
         }
-        var game = new GameHost();
         UIPanelRankPass panel = game.Get<UIPanelRankPass>("Panel_Rank");
         string me = PlayerData.userinfo.nikename;
         game.Do("call Canvas_Main_New.OpenPanel Panel_Rank");
@@ -279,8 +285,9 @@ public class AccountServerTests
         Assert.Equal(new[] { "冠军", "亚军", "季军", "第4名" }, items.Take(4).Select(x => x.txt_rank.text));
         Assert.All(items, x => Assert.NotEmpty(x.txt_nickName.text));
         Assert.All(items, x => Assert.StartsWith("四宫 第", x.txt_passinfo.text));
-        int place = int.Parse(panel.text_bottom_rank.text.Trim('第', '名'));
-        Assert.True(place > 11);
+        Commands.Click(items[0].gameObject);
+        Assert.Equal("第1名", game.TextAt("uiLevelDetail/Child/content/Text_rank"));
+        Assert.Equal("第10名", panel.text_bottom_rank.text);
         Assert.Equal("总积分：0", panel.text_bottom_totalScore.text);
         Assert.Equal("四宫 第0", panel.text_bottom_progress.text);
         game.Do("drag Panel_Rank/listview -400");
@@ -289,10 +296,14 @@ public class AccountServerTests
         game.Do("click btn_bottom_mineRank");
         Assert.True(game.RunUntil(() => Items<UIRankPassItem>(panel.listview).Count(x => x.txt_nickName.text == me) == 1 && !Loading));
         UIRankPassItem mine = Items<UIRankPassItem>(panel.listview).Single(x => x.txt_nickName.text == me);
-        Assert.Equal("第" + place + "名", mine.txt_rank.text);
+        Assert.Equal("第10名", mine.txt_rank.text);
+        Assert.Equal("冠军", Items<UIRankPassItem>(panel.listview)[0].txt_rank.text);
         Commands.Click(mine.gameObject);
         Assert.True(panel.uiLevelDetail.activeSelf);
         Assert.Equal(me, game.TextAt("uiLevelDetail/Child/content/Text_name"));
+        game.Do("drag Panel_Rank/listview -400");
+        Assert.True(game.RunUntil(() => Items<UIRankPassItem>(panel.listview).Length > 10));
+        Assert.Equal("第11名", Items<UIRankPassItem>(panel.listview)[10].txt_rank.text);
         game.Do("click btn_bottom_setNickName");
         game.Do("type input_changeName_name X");
         game.Do("click btn_changeName_submit");
