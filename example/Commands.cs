@@ -1,7 +1,8 @@
 /*
  * Each command stands for what a player does on the screen:
  *   click PATH            a Button, or a component taking pointer clicks (UIKey, UISelectItem, ...)
- *   call OBJECT.METHOD [ARG]  a button bound in the scene to a public method (UIController's)
+ *   call OBJECT.METHOD [ARG]  a button bound in the scene to a method (UIController's), or
+ *                         a message sent to it by name as SendMessage does (any access)
  *   type PATH TEXT        writes into an InputField
  *   key NAME              presses a key (Escape, B, ...)
  *   drag PATH DY          drags a scroll list by DY (positive pulls the content down)
@@ -170,7 +171,7 @@ public static class Commands
         }
     }
 
-    /// <summary>OBJECT.METHOD with at most one argument, as a scene's button binding calls it.</summary>
+    /// <summary>OBJECT.METHOD with at most one argument, as a scene's button binding or SendMessage calls it.</summary>
     public static void Call(string target, string arg)
     {
         int dot = target.LastIndexOf('.');
@@ -178,7 +179,7 @@ public static class Commands
         string name = target.Substring(dot + 1);
         foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())
         {
-            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == name && x.GetParameters().Length == (arg == string.Empty ? 0 : 1));
+            MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == (arg == string.Empty ? 0 : 1));
             if (m != null)
             {
                 object[] args = m.GetParameters().Select(p => Convert.ChangeType(arg, p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();

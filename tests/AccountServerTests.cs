@@ -5,7 +5,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Mod;
 using UnityEngine;
 using UnityEngine.UI;
@@ -356,8 +355,7 @@ public class AccountServerTests
     public void PushedMessageTipsForFiveSecondsAndMailItemShowsItsMail()
     {
         var game = new GameHost();
-        typeof(NetController).GetMethod("OnReceiveMessage", BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(game.Get<NetController>("NetController"), new object[] { "{\"message\":\"Gold for you\",\"extras\":{}}" });
+        game.Do("call NetController.OnReceiveMessage {\"message\":\"Gold for you\",\"extras\":{}}");
         Assert.Equal("Gold for you", game.TextAt("UIWindowTips/Image/Text"));
         game.Wait(4.8f);
         Assert.True(game.Shows("Gold for you"));
