@@ -128,7 +128,8 @@ public class SinglePlayerTests
         Assert.True(Shown("Canvas_Main_Game/btn_next"));
     }
 
-    /// <summary>Job 3: pencil marks, undo and redo of marks and digits, clear.</summary>
+    /// <summary>Job 3: pencil marks, undo and redo of marks and digits, clear; undo after a step in
+    /// another cell brings back the cell's own earlier digit or marks, or empty.</summary>
     [Fact]
     public void PencilUndoRedoAndClearWorkOnACell()
     {
@@ -158,6 +159,27 @@ public class SinglePlayerTests
         Assert.Equal("2", g.TextAt(Cell(9, 2) + "/Text"));
         g.Do("click btn_clear");
         Assert.Equal("", g.TextAt(Cell(9, 2) + "/Text"));
+
+        g.Do("call UIController.BackMainUI");
+        g.Do("call UIController.StartGame 6_1");
+        Put(g, 6, 2, '6');
+        Put(g, 6, 4, '5');
+        Put(g, 6, 2, '1');
+        g.Do("click btn_undo");
+        Assert.Equal("6", g.TextAt(Cell(6, 2) + "/Text"));
+        g.Do("click btn_undo");
+        g.Do("click btn_undo");
+        Assert.Equal("", g.TextAt(Cell(6, 2) + "/Text"));
+        g.Do("click " + Cell(6, 2));
+        g.Do("click btn_flag");
+        g.Do("click Key(Clone)#1");
+        g.Do("click Key(Clone)#6");
+        g.Do("click btn_flag");
+        Put(g, 6, 4, '5');
+        Put(g, 6, 2, '6');
+        g.Do("click btn_undo");
+        Assert.Equal("", g.TextAt(Cell(6, 2) + "/Text"));
+        Assert.Equal("16", Marks(g, 6, 2));
     }
 
     /// <summary>Job 4: on a random 9x9 board the tip key tints the digits the cell can't take.</summary>
@@ -314,13 +336,18 @@ public class SinglePlayerTests
         Assert.True(Application.QuitRequested);
     }
 
-    /// <summary>Job 11: the test game fills in the level's answers and completes it.</summary>
+    /// <summary>Job 11: the test game fills in the level's answers, completes it and stops.</summary>
     [Fact]
     public void TestGameFillsTheAnswersAndCompletes()
     {
         var g = new GameHost();
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
         g.Do("call UIController.StartTestGame 9_1.0");
         g.Wait(2);
+        Console.SetOut(console);
+        Assert.DoesNotContain("[Exception]", log.ToString());
         Assert.Equal(GameMain.Instance.level9_1[0].answer, string.Concat(Board(g, 9)));
         Assert.Equal("1/" + GameMain.Instance.level9_1.Count, g.TextAt("Panel_LevelFinish/text_progerss"));
     }
@@ -358,6 +385,7 @@ public class SinglePlayerTests
         Assert.False(KeyClicks(g));
         g.Do("call Canvas_Main_New.OpenPanel Panel_Setting");
         Assert.False(g.Get<HUIToggle>("toggle_sound").isOn);
+        Assert.False(g.Get<HUIToggle>("toggle_sound").graphic.activeSelf);
         g.Do("click toggle_sound");
         Assert.True(KeyClicks(g));
     }
