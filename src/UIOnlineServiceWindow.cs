@@ -214,6 +214,8 @@ public class UIOnlineServiceWindow : HWindowBase
                 //根据种子生成关卡然后开始游戏
                 string map = GameCore.Instance.CreateRandomMap(bu2.numid, bu2.level);
                 GameMain.Instance.StartGame(0, false, map);
+                GameController.Instance.OnValueInput = OnValueInput;
+                GameController.Instance.onGameComplete += OnGamefinish;
                 HWindowManager.Instance.GetWindow("Canvas_Main_Game").Display();
                 for (int i = 0; i < bu2.list.Count; i++)
                 {
@@ -253,7 +255,7 @@ public class UIOnlineServiceWindow : HWindowBase
                 break;
             case LobbyOperationCode.Server_Sync:
                 float progress = messageData.GetFloat();
-                outherCount = (int)(progress * GameController.Instance.GetBlankCount());
+                outherCount = Mathf.RoundToInt(progress * GameController.Instance.GetBlankCount());
                 gameWindow.slider_net.text_outherProgress.text = outherCount + "/" + GameController.Instance.GetBlankCount();
                 gameWindow.slider_ouhter.value = progress;
                 Debug.Log("收到同步操作");
@@ -324,7 +326,22 @@ public class UIOnlineServiceWindow : HWindowBase
     {
         BerryServer.MessageData completeData = new BerryServer.MessageData();
         completeData.SetOperationCode((byte)LobbyOperationCode.Client_CompleteEvent);
+        roomService.SendMessageData(completeData);
         onlineStatus = OnlineStatus.Lobby;
+    }
+    /// <summary>
+    /// 联网模式下输入数字：填入格子，更新自己的进度并同步给对手
+    /// </summary>
+    public void OnValueInput(int index, string value)
+    {
+        GameController.Instance.ValueInput(value);
+        selfCount = GameController.Instance.GetInputCount();
+        gameWindow.slider_self.value = 1.0f * selfCount / GameController.Instance.GetBlankCount();
+        gameWindow.slider_net.text_selfprogress.text = selfCount + "/" + GameController.Instance.GetBlankCount();
+        BerryServer.MessageData syncData = new BerryServer.MessageData();
+        syncData.SetOperationCode((byte)LobbyOperationCode.Client_Sync);
+        syncData.AddFloat(gameWindow.slider_self.value);
+        roomService.SendMessageData(syncData);
     }
     public void OnSyncResponse(BerryClient client)
     {
