@@ -118,7 +118,7 @@ namespace GameServer
                         }
                         break;
                     }
-                case LobbyOperationCode.Client_Sync:
+                case LobbyOperationCode.Client_Sync when room != null:
                     {
                         float progress = message.GetFloat();
                         foreach (BerryClient other in room.clients.Values.Where(c => c != client))
@@ -127,12 +127,17 @@ namespace GameServer
                         }
                         break;
                     }
-                case LobbyOperationCode.Client_Surrender:
+                case LobbyOperationCode.Client_Surrender when room != null:
                     {
                         Send(client, LobbyOperationCode.Server_SurrenderComplete, null);
                         int loser = room.clients.First(c => c.Value == client).Key;
                         room.clients.Remove(loser);
                         End(room, room.info.list.First(p => p.UID != loser).UID);
+                        break;
+                    }
+                case LobbyOperationCode.Client_CompleteEvent when room != null:
+                    {
+                        End(room, room.clients.First(c => c.Value == client).Key);
                         break;
                     }
             }
