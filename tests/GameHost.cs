@@ -1,5 +1,6 @@
 // Test helper: starts the game as the example host does (same scenes, same commands), with a fresh
-// save folder and device id, against the server stand-in running in-process on this machine.
+// save folder (so a device of its own), against the server stand-in running in-process on this
+// machine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,10 +30,6 @@ public sealed class GameHost
             StopServer();
         }
         SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "sudoku-test-" + Guid.NewGuid().ToString("N"));
-        if (saveFolder == null)
-        {
-            SystemInfo.deviceUniqueIdentifier = "device-" + Guid.NewGuid().ToString("N");
-        }
         EngineHost.SaveFolder = SaveFolder;
         ResetStatics();
         Scenes.Start(Scenes.FindResources(), SaveFolder);

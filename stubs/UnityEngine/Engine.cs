@@ -800,8 +800,15 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier { get; set; } = Convert.ToHexString(
-            System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
+        static string id;
+
+        /// <summary>From the machine and the save folder, so each save folder is a device of its own, unless the host sets it.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get => id ?? Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(
+                Environment.MachineName + "/" + Environment.UserName + "/" + System.IO.Path.GetFullPath(EngineHost.SaveFolder)))).ToLowerInvariant();
+            set => id = value;
+        }
     }
 
     public static class Debug
