@@ -1,6 +1,8 @@
-// Online duel (issue 6) against the match and room server stand-ins, played through the scene. The
-// other player is a second signed-in client on the same servers, using the game's own services.
+// Online duel (issues 6 and 10) against the match and room server stand-ins, played through the
+// scene. The other player is a second signed-in client on the same servers, using the game's own
+// services, or (two players) a second example program on a save folder of its own.
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using BerryServer.Lib;
 using BerryServer.Lib.Utils;
@@ -163,9 +165,11 @@ public class DuelTests
         int blanks = GameController.Instance.GetBlankCount();
         if (rivalPlays)
         {
-            RivalSends(LobbyOperationCode.Client_Sync, 0.5f);
-            Assert.True(game.RunUntil(() => GameWindow.slider_ouhter.value == 0.5f));
-            Assert.Equal(blanks / 2 + "/" + blanks, Top.text_outherProgress.text);
+            // Three cells as a fraction can fall a hair short of 3 (3f / 37 * 37 is 2.9999998): still 3.
+            float three = System.MathF.BitDecrement(3f / blanks);
+            RivalSends(LobbyOperationCode.Client_Sync, three);
+            Assert.True(game.RunUntil(() => GameWindow.slider_ouhter.value == three));
+            Assert.Equal("3/" + blanks, Top.text_outherProgress.text);
             return;
         }
         // The robot moves on a few hundredths every third second; its bar moves by whole cells.
@@ -187,6 +191,59 @@ public class DuelTests
         game.Wait(0.1f);
         string time = Top.text_time.text;
         Assert.False(game.RunUntil(() => Top.text_time.text != time, 2.5f));
+        // The ended room ignores a late surrender or sync: the connection still answers.
+        RivalSends(LobbyOperationCode.Client_Surrender);
+        RivalSends(LobbyOperationCode.Client_Sync, 1f);
+        RivalSends(LobbyOperationCode.Client_ReJoinRoom, "none", rival.uid);
+        Assert.True(game.RunUntil(() => RivalGot(LobbyOperationCode.Server_TimeOut) != null));
+    }
+
+    /// <summary>Issue 10: player B is the example program; A's digits reach A's board and B's screen,
+    /// and A's full board ends the duel for both.</summary>
+    [Fact]
+    public void TwoPlayersSeeEachOthersDigitsAndAFullBoardEndsTheDuel()
+    {
+        game = new GameHost();
+        List<string> b = new List<string>();
+        ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
+        start.ArgumentList.Add(typeof(Commands).Assembly.Location);
+        start.ArgumentList.Add("--save");
+        start.ArgumentList.Add(game.SaveFolder + "-B");
+        using Process playerB = Process.Start(start);
+        playerB.OutputDataReceived += (sender, e) => { lock (b) b.Add(e.Data); };
+        playerB.BeginOutputReadLine();
+        System.Func<string, bool> bShows = line => { lock (b) return b.Contains(line); };
+        try
+        {
+            playerB.StandardInput.WriteLine("wait 5\ncall UIController.JoinDunzhan\nclick Canvas_Online/Panel_RankPass/Button_Match");
+            game.Do("call UIController.JoinDunzhan");
+            Assert.True(game.RunUntil(() => bShows("[Log] 匹配中"), 30), "player B did not search");
+            game.Do("click Canvas_Online/Panel_RankPass/Button_Match");
+            Playing();
+            List<BerryServer.MessageData> a = new List<BerryServer.MessageData>();
+            Online.roomService.HandleOperationResponseEvent += a.Add;
+
+            int n = (int)System.Math.Sqrt(GameController.Instance.allItem.Count);
+            int[] board = SinglePlayerTests.Board(game, n), solved = (int[])board.Clone();
+            Assert.True(SinglePlayerTests.Solve(solved, n, n == 9 ? 3 : 2, n == 4 ? 2 : 3));
+            int[] blanks = Enumerable.Range(0, n * n).Where(i => board[i] == 0).ToArray();
+            SinglePlayerTests.Put(game, n, blanks[0], (char)('0' + solved[blanks[0]]));
+            Assert.Equal("" + solved[blanks[0]], game.TextAt(SinglePlayerTests.Cell(n, blanks[0]) + "/Text"));
+            Assert.Equal("1/" + blanks.Length, Top.text_selfprogress.text);
+            playerB.StandardInput.WriteLine("wait 1\nshow");
+            Assert.True(game.RunUntil(() => bShows("UIRoot/Canvas_Main_Game/slider_net/text_outherProgress: 1/" + blanks.Length)));
+
+            foreach (int i in blanks.Skip(1))
+            {
+                SinglePlayerTests.Put(game, n, i, (char)('0' + solved[i]));
+            }
+            Assert.True(game.RunUntil(() => a.Any(m => m.GetOperationCode() == (byte)LobbyOperationCode.Server_Win)));
+            Assert.True(game.RunUntil(() => bShows("[Log] 收到消息：" + (byte)LobbyOperationCode.Server_Win)));
+        }
+        finally
+        {
+            playerB.Kill();
+        }
     }
 
     [Fact]

@@ -11,18 +11,18 @@ using Xunit;
 
 public class SinglePlayerTests
 {
-    static string Cell(int n, int i)
+    internal static string Cell(int n, int i)
     {
         return "Board" + n + "/Cell_" + i / n + "_" + i % n;
     }
 
-    static void Put(GameHost g, int n, int i, char digit)
+    internal static void Put(GameHost g, int n, int i, char digit)
     {
         g.Do("click " + Cell(n, i));
         g.Do("click keyRootContent/Key(Clone)#" + digit);
     }
 
-    static int[] Board(GameHost g, int n)
+    internal static int[] Board(GameHost g, int n)
     {
         return Enumerable.Range(0, n * n).Select(i => g.TextAt(Cell(n, i) + "/Text")).Select(t => t == "" ? 0 : int.Parse(t)).ToArray();
     }
@@ -53,7 +53,7 @@ public class SinglePlayerTests
         return a / n == b / n || a % n == b % n || (a / n / br == b / n / br && a % n / bc == b % n / bc);
     }
 
-    static bool Solve(int[] grid, int n, int br, int bc)
+    internal static bool Solve(int[] grid, int n, int br, int bc)
     {
         int i = Array.IndexOf(grid, 0);
         if (i < 0)
