@@ -29,6 +29,8 @@ public sealed class GameHost
         {
             StopServer();
         }
+        // A fresh save folder is a device of its own; a given one stays on the device of the game before.
+        SystemInfo.deviceUniqueIdentifier = saveFolder == null ? null : SystemInfo.deviceUniqueIdentifier;
         SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "sudoku-test-" + Guid.NewGuid().ToString("N"));
         EngineHost.SaveFolder = SaveFolder;
         ResetStatics();
