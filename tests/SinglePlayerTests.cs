@@ -11,7 +11,7 @@ using Xunit;
 
 public class SinglePlayerTests
 {
-    static string Cell(int n, int i)
+    internal static string Cell(int n, int i)
     {
         return "Board" + n + "/Cell_" + i / n + "_" + i % n;
     }
