@@ -226,16 +226,7 @@ public class AccountServerTests
         Assert.True(game.RunUntil(() => Items<UIZhengdianItem>(panel.listview).Length == 10));
         game.Wait(0.1f);
         game.Do("click ZhengdianItem(Clone)/btn_start");
-        int[] board = SinglePlayerTests.Board(game, 4);
-        int[] solved = (int[])board.Clone();
-        Assert.True(SinglePlayerTests.Solve(solved, 4, 2, 2));
-        for (int i = 0; i < board.Length; i++)
-        {
-            if (board[i] == 0)
-            {
-                SinglePlayerTests.Put(game, 4, i, (char)('0' + solved[i]));
-            }
-        }
+        SinglePlayerTests.FillSolution(game, 4, 2, 2);
         int time = (int)TimeSpan.ParseExact(game.TextAt("Panel_LevelFinish/text_time"), @"mm\:ss", CultureInfo.InvariantCulture).TotalSeconds;
         var other = new MessageData();
         foreach (int value in new[] { 99999, PlayerData.intlevel.nid, PlayerData.intlevel.levelCode, 0, time + 1 })

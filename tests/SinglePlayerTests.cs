@@ -75,6 +75,21 @@ public class SinglePlayerTests
         return false;
     }
 
+    /// <summary>Keys a solution of the board on screen into each of its blanks.</summary>
+    internal static void FillSolution(GameHost g, int n, int br, int bc)
+    {
+        int[] board = Board(g, n);
+        int[] solved = (int[])board.Clone();
+        Assert.True(Solve(solved, n, br, bc));
+        for (int i = 0; i < board.Length; i++)
+        {
+            if (board[i] == 0)
+            {
+                Put(g, n, i, (char)('0' + solved[i]));
+            }
+        }
+    }
+
     /// <summary>Jobs 1 and 2: board, clues and keys; a repeat in a row turns red; the finish panel, the saved
     /// progress the challenge panel shows, the next button, and the front and next buttons.</summary>
     [Theory]
@@ -214,16 +229,7 @@ public class SinglePlayerTests
         var g = new GameHost();
         g.Do("call UIController.ZhengDian " + type);
         Assert.True(Shown("Board" + n));
-        int[] board = Board(g, n);
-        int[] solved = (int[])board.Clone();
-        Assert.True(Solve(solved, n, br, bc));
-        for (int i = 0; i < board.Length; i++)
-        {
-            if (board[i] == 0)
-            {
-                Put(g, n, i, (char)('0' + solved[i]));
-            }
-        }
+        FillSolution(g, n, br, bc);
         Assert.True(Shown("Panel_LevelFinish"));
         Assert.Equal(g.TextAt("Canvas_Main_Game/text_time"), g.TextAt("Panel_LevelFinish/text_time"));
     }
