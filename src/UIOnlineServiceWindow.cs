@@ -324,17 +324,23 @@ public class UIOnlineServiceWindow : HWindowBase
     }
     public void OnGamefinish()
     {
+        SyncProgress();
         BerryServer.MessageData completeData = new BerryServer.MessageData();
         completeData.SetOperationCode((byte)LobbyOperationCode.Client_CompleteEvent);
         roomService.SendMessageData(completeData);
         onlineStatus = OnlineStatus.Lobby;
     }
     /// <summary>
-    /// 联网模式下输入数字：填入格子，更新自己的进度并同步给对手
+    /// 联网模式下输入数字：填入格子，更新自己的进度并同步给对手（完成的那一步已在OnGamefinish里同步）
     /// </summary>
     public void OnValueInput(int index, string value)
     {
         GameController.Instance.ValueInput(value);
+        if (onlineStatus != OnlineStatus.Lobby)
+            SyncProgress();
+    }
+    void SyncProgress()
+    {
         selfCount = GameController.Instance.GetInputCount();
         gameWindow.slider_self.value = 1.0f * selfCount / GameController.Instance.GetBlankCount();
         gameWindow.slider_net.text_selfprogress.text = selfCount + "/" + GameController.Instance.GetBlankCount();

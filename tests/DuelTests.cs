@@ -199,7 +199,7 @@ public class DuelTests
     }
 
     /// <summary>Issue 10: player B is the example program; A's digits reach A's board and B's screen,
-    /// and A's full board ends the duel for both.</summary>
+    /// and A's full board, its last digit included, ends the duel for both.</summary>
     [Fact]
     public void TwoPlayersSeeEachOthersDigitsAndAFullBoardEndsTheDuel()
     {
@@ -239,6 +239,8 @@ public class DuelTests
             }
             Assert.True(game.RunUntil(() => a.Any(m => m.GetOperationCode() == (byte)LobbyOperationCode.Server_Win)));
             Assert.True(game.RunUntil(() => bShows("[Log] 收到消息：" + (byte)LobbyOperationCode.Server_Win)));
+            playerB.StandardInput.WriteLine("show");
+            Assert.True(game.RunUntil(() => bShows("UIRoot/Canvas_Main_Game/slider_net/text_outherProgress: " + blanks.Length + "/" + blanks.Length)), "issue 16: A's finishing digit did not reach B");
         }
         finally
         {
