@@ -401,14 +401,7 @@ public class AccountServerTests
     {
         var game = new GameHost();
         game.Do("call UIController.StartGame 4_1");
-        GameLevel level = GameMain.Instance.level4[0];
-        for (int i = 0; i < level.puzzle.Length; i++)
-        {
-            if (level.puzzle[i] == '0')
-            {
-                SinglePlayerTests.Put(game, 4, i, level.answer[i]);
-            }
-        }
+        SinglePlayerTests.FillSolution(game, 4, 2, 2);
         game.Do("call UIController.BackMainUI");
         game.Do("call UIController.WeixinLogin");
         Assert.True(game.RunUntil(() => game.Dialog() != null));
