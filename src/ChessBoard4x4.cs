@@ -95,12 +95,12 @@ public class ChessBoard4x4 : MonoBehaviour
                 {
                     if (info[i, j][i2] == 0)
                     {
-                        values[i2].text_value.text = string.Empty;
+                        values[i2].SetTextValue(string.Empty);
                         values[i2].selectType = SelectType.Dynamic;
                     }
                     else
                     {
-                        values[i2].text_value.text = string.Empty + info[i, j][i2];
+                        values[i2].SetTextValue(string.Empty + info[i, j][i2]);
                         values[i2].selectType = SelectType.Static;
                     }
                     GameController.Instance.RegistItem(values[i2]);

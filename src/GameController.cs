@@ -47,7 +47,7 @@ public class GameController : MonoBehaviour
         if (selectItem.text_value.text!=string.Empty)
         {
             SetItemColor(GetSameValueBlock(selectItem),selectEmptyColor,textWhiteColor,textWhiteColor);
-            if (selectItem.selectType == SelectType.Static && selectItem.selectType == SelectType.Dynamic)
+            if (selectItem.selectType == SelectType.Static || selectItem.selectType == SelectType.Dynamic)
             {
                 gm.ShowKeyBoard();
             }
@@ -244,7 +244,7 @@ public class GameController : MonoBehaviour
         string ans = string.Empty;
         if (currentSelectItem != null)
         {
-            ans = GameMain.Instance.GetCurrentResult(currentSelectItem.index.x * 9 + currentSelectItem.index.y);
+            ans = GameMain.Instance.GetCurrentResult(currentSelectItem.index.x * mode + currentSelectItem.index.y);
         }
         return ans;
     }
@@ -295,7 +295,7 @@ public class GameController : MonoBehaviour
 
             if (OnValueInput != null)
             {
-                OnValueInput(currentSelectItem.index.x*9+currentSelectItem.index.y,key.key);
+                OnValueInput(currentSelectItem.index.x*mode+currentSelectItem.index.y,key.key);
             }
 	}
 
@@ -478,11 +478,11 @@ public class GameController : MonoBehaviour
         currentSelectItem.CancleFlag();
         gm.uikeyboard.ResetFlag();
         OnSelectItemClick(currentSelectItem);
-        OperateionStepStack.Push(new OperationStep(currentSelectItem.index, currentSelectItem.text_value.text, 1));
+        RegistOperationStep(new OperationStep(currentSelectItem.index, currentSelectItem.text_value.text, 1));
         CheckAndFlagErrorBlock();
         if (OnOperateion != null)
         {
-            OnOperateion(250,currentSelectItem.index.x * 9 + currentSelectItem.index.y,string.Empty);
+            OnOperateion(250,currentSelectItem.index.x * mode + currentSelectItem.index.y,string.Empty);
         }
     }
     public void FlagBlock()
@@ -506,7 +506,7 @@ public class GameController : MonoBehaviour
             item.SetTextValue(string.Empty);
             if (OnOperateion != null)
             {
-                OnOperateion(251,item.index.x * 9 + item.index.y, string.Empty);
+                OnOperateion(251,item.index.x * mode + item.index.y, string.Empty);
             }
             if (last != null && last.type != 3)
             {
@@ -544,7 +544,7 @@ public class GameController : MonoBehaviour
                 item.SetTextValue(os.value);
                 if (OnOperateion != null)
                 {
-                    OnOperateion(250,item.index.x * 9 + item.index.y, os.value);
+                    OnOperateion(250,item.index.x * mode + item.index.y, os.value);
                 }
             }
         }
@@ -606,7 +606,7 @@ public class GameController : MonoBehaviour
             ValueInput(os.value + string.Empty, true);
             if (OnOperateion != null)
             {
-                OnOperateion(250,os.index.x * 9 + os.index.y, os.value);
+                OnOperateion(250,os.index.x * mode + os.index.y, os.value);
             }
         }
 

@@ -258,7 +258,7 @@ public class GameCore
         // front part to the end, so all four values stay present exactly once.
         for (int i = 0; i < first.Count; i++)
         {
-            var index = first[GameUtils.Random(0, first.Count - i - 1)];
+            var index = first[GameUtils.Random(0, first.Count - i)];
             first.Remove(index);
             first.Add(index);
         }
@@ -477,7 +477,7 @@ public class GameCore
 
         for (int i = 0; i < first.Count; i++)
         {
-            var index = first[GameUtils.Random(0, first.Count - i - 1)];
+            var index = first[GameUtils.Random(0, first.Count - i)];
             first.Remove(index);
             first.Add(index);
         }
@@ -521,7 +521,7 @@ public class GameCore
         {
             for (int j = 0; j < 3; j++)
             {
-                var index = verticalArray[i][GameUtils.Random(0, 2 - j)];
+                var index = verticalArray[i][GameUtils.Random(0, 3 - j)];
                 thirdHorizontal.Add(index);
                 verticalArray[i].Remove(index);
             }
@@ -564,7 +564,7 @@ public class GameCore
         {
             for (int j = 0; j < 3; j++)
             {
-                var index = fourthVertical[i][GameUtils.Random(0, 2 - j)];
+                var index = fourthVertical[i][GameUtils.Random(0, 3 - j)];
                 seventh[j * 3 + i] = index;
                 fourthVertical[i].Remove(index);
             }

@@ -346,7 +346,7 @@ public class GameUtils
         foreach (var item in ppstrs)
         {
             string temp = ConvertStr(item);
-            if (str.Contains(temp) || str == temp)
+            if (temp != string.Empty && (str.Contains(temp) || str == temp))
             {
                 result = false;
                 break;

@@ -75,6 +75,7 @@ public class NetController : MonoBehaviour, IBerryPeerListener
 
                  }, (string e) =>
                  {
+                     UIDialog.Instance.TipsWarning();
                  }, () => { return PlayerData.GetUserInfo().uid; });
 
             }, () =>

@@ -36,7 +36,7 @@ public class UIController : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.B))
         {
             HWindowBase top = HWindowManager.Instance.PeekWindow();
-            UnityEngine.Debug.Log(">>>>>>>>>>>>>" + top.name + "  " + top.GetExistChildCount());
+            UnityEngine.Debug.Log(">>>>>>>>>>>>>" + top?.name + "  " + top?.GetExistChildCount());
             if (top != null && top.GetActiveChildCount() >= 1)
             {
                 UIPanel tp = top.PeekPanel();
@@ -369,6 +369,7 @@ public class UIController : MonoBehaviour
                     MessageData m = new MessageData();
                     m.AddString(SystemInfo.deviceUniqueIdentifier);
                     m.AddString( UnityEngine.Social.localUser.id);
+                    m.AddString(token);
                     return m;
                 });
                 

@@ -21,6 +21,7 @@ public class UIKey : MonoBehaviour, IPointerClickHandler {
         get { return isLock; }
         set
         {
+            isLock = value;
             if (value)
             {
                 text.color = lockColor;

@@ -121,10 +121,11 @@ public class UIMainGameWindow : HWindowBase
         {
             for (int j = 0; j < textureQrCode.height; j++)
             {
-                texture.SetPixel(texture.width - i, texture.height - j, textureQrCode.GetPixel(i, j));
+                texture.SetPixel(texture.width - textureQrCode.width + i, texture.height - textureQrCode.height + j, textureQrCode.GetPixel(i, j));
             }
         }
         texture.Apply();
+        Destroy(texture);
     }
     private IEnumerator TakeScreenshot()
     {
@@ -140,7 +141,7 @@ public class UIMainGameWindow : HWindowBase
         {
             for (int j = 0; j < textureQrCode.height; j++)
             {
-                tex.SetPixel(width - i, height - j, textureQrCode.GetPixel(i, j));
+                tex.SetPixel(width - textureQrCode.width + i, height - textureQrCode.height + j, textureQrCode.GetPixel(i, j));
             }
         }
         tex.Apply();

@@ -373,9 +373,10 @@ public class UIOnlineServiceWindow : HWindowBase
         {
             for (int j = 0; j < textureQrCode.height; j++)
             {
-                texture.SetPixel(texture.width - i, texture.height - j, textureQrCode.GetPixel(i, j));
+                texture.SetPixel(texture.width - textureQrCode.width + i, texture.height - textureQrCode.height + j, textureQrCode.GetPixel(i, j));
             }
         }
         texture.Apply();
+        Destroy(texture);
     }
 }

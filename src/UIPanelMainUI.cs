@@ -127,7 +127,7 @@ public class UIPanelMainUI : UIPanel
             }
         }, (e) =>
         {
-
+            UIDialog.Instance.TipsWarning();
         }, () =>
         {
             MessageData msgData = new MessageData();
@@ -164,12 +164,12 @@ public class UIPanelMainUI : UIPanel
 
         }, (e) =>
         {
-
+            UIDialog.Instance.TipsWarning();
         }, () =>
         {
             MessageData msgData = new MessageData();
             msgData.AddInt(PlayerData.userinfo.uid);
-            msgData.AddInt(PlayerData.GetUserInfo().uid);
+            msgData.AddString(UnityEngine.SystemInfo.deviceUniqueIdentifier);
             return msgData;
         });
     }

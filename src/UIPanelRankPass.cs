@@ -59,7 +59,7 @@ public class UIPanelRankPass : UIPanel, OnScrollChangeListener
                 text_bottom_name.text = input_changeName_name.text;
             }, (e) =>
             {
-
+                UIDialog.Instance.TipsWarning();
             }, () =>
             {
                 MessageData msgData = new MessageData();
@@ -87,6 +87,7 @@ public class UIPanelRankPass : UIPanel, OnScrollChangeListener
 
     private void MineRank()
     {
+        isMine = true;
         UIDialog.Instance.ShowLoadingTips("加载中请稍后", true);
         BerryNetObj.Instance.HttpPostBytes(HttpUrls.GetURL("userpassrank"), (b)=>
         {
@@ -239,6 +240,7 @@ public class UIPanelRankPass : UIPanel, OnScrollChangeListener
             if (b.Length <= 0) return;
             MessageData msgData = MessageData.CreateMessage(b);
             msgData.Pakcet2Object(rankList);
+            if (rankList.Count > 0) page++;
             for (int i = 0; i < rankList.Count; i++)
             {
                 UIRankPassItem item = listview.AddItem().GetComponent<UIRankPassItem>();
@@ -284,7 +286,7 @@ public class UIPanelRankPass : UIPanel, OnScrollChangeListener
         }, () =>
         {
             MessageData msgData = new MessageData();
-            msgData.AddInt(++page);
+            msgData.AddInt(page + 1);
             return msgData;
         });
     }

@@ -31,8 +31,7 @@ public class UIPanelRankReward : MonoBehaviour, IUIPanelListener
 
             }, delegate(string e)
             {
-
-            
+                UIDialog.Instance.TipsWarning();
             }, delegate ()
             {
                 return PlayerData.GetUserInfo().uid;

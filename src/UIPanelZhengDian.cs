@@ -115,6 +115,7 @@ public class UIPanelZhengDian : UIPanel , OnScrollChangeListener{
         BerryNetObj.Instance.HttpPostBytes(HttpUrls.GetURL(@"Wholechallengelevel"),
         (data) => {
             UIDialog.Instance.ShowLoadingTips(GameUtils.TransText("10088"), false);
+            page++;
             List<Intlevel2> il2 = new List<Intlevel2>();
             MessageData msg = MessageData.CreateMessage(data);
             msg.Pakcet2Object(il2);
@@ -134,7 +135,7 @@ public class UIPanelZhengDian : UIPanel , OnScrollChangeListener{
             MessageData msg = new MessageData();
             msg.AddInt(PlayerData.GetUserInfo().uid);
             msg.AddInt(leveltype);
-            int nextpage = page+=1;
+            int nextpage = page + 1;
             msg.AddInt(nextpage);
             return msg;
         });

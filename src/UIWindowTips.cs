@@ -27,6 +27,7 @@ public class UIWindowTips : MonoBehaviour {
     {
         Image.SetActive(true);
         Image.GetComponentInChildren<Text>().text = msg;
+        StopAllCoroutines();
         StartCoroutine(HTimer.Timing(5, delegate
         {
             Image.SetActive(false);

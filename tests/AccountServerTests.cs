@@ -182,6 +182,14 @@ public class AccountServerTests
         }
         Assert.Equal(new[] { level.answer[b] + string.Empty }, PlainKeys());
         Assert.Equal(GameHost.T("15006"), game.Dialog());
+        // A failed hint request says so and drops the loading tips.
+        game.Do(Ok);
+        GameHost.StopServer();
+        game.Do("click TipsKey(Clone)");
+        game.Do(Ok);
+        Assert.True(game.RunUntil(() => game.Dialog() != null));
+        Assert.Equal(GameHost.T("10093"), game.Dialog());
+        Assert.False(Loading);
     }
 
     [Fact]

@@ -39,6 +39,19 @@ public class BoardRulesTests
         Assert.NotEqual(map, GameCore.Instance.CreateRandomMap(98765, type));
     }
 
+    /// <summary>The shuffles reach every order: no place of the 2x2 and 3x3 boards always holds the
+    /// same digit or the largest of its row's (column's) leftovers.</summary>
+    [Fact]
+    public void RandomMapsAreNotBiased()
+    {
+        int[][] four = Enumerable.Range(1, 60).Select(s => GameCore.Instance.CreateRandomMap(s, 0).Select(c => c - '0').ToArray()).ToArray();
+        int[][] nine = Enumerable.Range(1, 60).Select(s => GameCore.Instance.CreateRandomMap(s, 2).Select(c => c - '0').ToArray()).ToArray();
+        Assert.Contains(four, m => m[5] != 0 && m[5] != 4);
+        Assert.Contains(nine, m => m[20] != 0 && m[20] != 9);
+        Assert.Contains(nine, m => Enumerable.Range(0, 3).Any(r => m[r * 9 + 8] != 0 && m[r * 9 + 8] < m[r * 9 + 6]));
+        Assert.Contains(nine, m => Enumerable.Range(0, 3).Any(c => m[72 + c] != 0 && m[72 + c] < m[54 + c]));
+    }
+
     [Fact]
     public void SudokuCoreGridIsValidSeededAndHarderByLevel()
     {

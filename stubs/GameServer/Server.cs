@@ -185,6 +185,12 @@ namespace GameServer
                         // uid); later the device takes over the account bound before.
                         string device = request.GetString();
                         string social = request.GetString();
+                        // The claimed social id counts only when the sign-in's id token vouches
+                        // for it (the sign-in stand-in's token is "id-token-<id>"); else 400.
+                        if (request.GetString() != "id-token-" + social)
+                        {
+                            throw new UnauthorizedAccessException();
+                        }
                         int bound;
                         if (socials.TryGetValue(social, out bound))
                         {
@@ -231,7 +237,7 @@ namespace GameServer
                     }
                 case "adManager":
                     {
-                        // GetAdReward sends uid and device id, ADreward uid twice: the uid is enough.
+                        // GetAdReward and ADreward send uid and device id: the uid is enough.
                         User user = Today(request.GetInt());
                         if (user.adsLeft > 0)
                         {
