@@ -304,7 +304,10 @@ public class GameController : MonoBehaviour
         ButtonIteractable(operationButtons[0], true);
         OperateionStepStack.Push(os);
         if (!isRegain)
+        {
             OperateionStepRegain.Clear();
+            ButtonIteractable(operationButtons[1], false);
+        }
     }
     public bool ValueInput(UISelectItem item, string value)
     {

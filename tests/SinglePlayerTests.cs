@@ -144,7 +144,7 @@ public class SinglePlayerTests
     }
 
     /// <summary>Job 3: pencil marks, undo and redo of marks and digits, clear; undo after a step in
-    /// another cell brings back the cell's own earlier digit or marks, or empty.</summary>
+    /// another cell brings back the cell's own earlier digit or marks, or empty; a mark after an undo ends the redo.</summary>
     [Fact]
     public void PencilUndoRedoAndClearWorkOnACell()
     {
@@ -195,6 +195,17 @@ public class SinglePlayerTests
         g.Do("click btn_undo");
         Assert.Equal("", g.TextAt(Cell(6, 2) + "/Text"));
         Assert.Equal("16", Marks(g, 6, 2));
+
+        // A mark after an undo ends what redo could bring back.
+        g.Do("call UIController.BackMainUI");
+        g.Do("call UIController.StartGame 6_1");
+        Put(g, 6, 2, '6');
+        g.Do("click btn_undo");
+        g.Do("click " + Cell(6, 4));
+        g.Do("click btn_flag");
+        g.Do("click Key(Clone)#3");
+        Assert.False(g.Get<Button>("btn_redo").interactable);
+        g.Do("click btn_redo");
     }
 
     /// <summary>Job 4: on a random 9x9 board the tip key tints the digits the cell can't take.</summary>
