@@ -865,7 +865,8 @@ public class MessageData
 
     /// <summary>
     /// Writes public non-constant fields in GetFields order, the counterpart of Packet2Bean. A null
-    /// bean, including a null nested field value, writes nothing. A null string field throws from
+    /// bean writes nothing; a null list or nested field is written as a new one of its type (an
+    /// empty list, default fields), as Packet2Bean reads it. A null string field throws from
     /// Encoding.UTF8.GetBytes.
     /// </summary>
     public void AddBean(object bean)
@@ -908,11 +909,11 @@ public class MessageData
             {
                 // List fields go through AddObject, which writes a two-byte count and then each
                 // item.
-                AddObject(value);
+                AddObject(value ?? Activator.CreateInstance(type));
             }
             else
             {
-                AddBean(value);
+                AddBean(value ?? Activator.CreateInstance(type));
             }
 
         }
@@ -941,7 +942,7 @@ public class MessageData
             {
                 packetBaseType(ref o);
             }
-            else if (genericType == typeof(List<>))
+            else if (genericType.IsGenericType && genericType.GetGenericTypeDefinition() == typeof(List<>))
             {
                 this.Pakcet2Object(o);
             }
@@ -980,7 +981,7 @@ public class MessageData
                 {
                     packetBaseType(ref o);
                 }
-                else if (genericType == typeof(List<>))
+                else if (genericType.IsGenericType && genericType.GetGenericTypeDefinition() == typeof(List<>))
                 {
                     this.Pakcet2Object(o);
                 }
@@ -1024,7 +1025,7 @@ public class MessageData
                 {
                     packetBaseType(ref o);
                 }
-                else if (genericType == typeof(List<>))
+                else if (genericType.IsGenericType && genericType.GetGenericTypeDefinition() == typeof(List<>))
                 {
                     this.Pakcet2ObjectRef(o);
                 }

@@ -200,6 +200,40 @@ public class MessageTests
         Assert.Equal(77, read.GetInt());
     }
 
+    public class Grid
+    {
+        public List<List<int>> rows = new List<List<int>>();
+        public Intlevel board;
+        public List<Bnuser> users;
+        public int after;
+    }
+
+    [Fact]
+    public void BeanWithListsOfListsAndNullFieldsRoundTrips()
+    {
+        MessageData data = new MessageData();
+        data.AddBean(new Grid { rows = { new List<int> { 1, 2 }, new List<int> { 3 } }, after = 77 });
+        List<List<int>> lists = new List<List<int>> { new List<int> { 4, 5 } };
+        data.AddObject(lists);
+        data.AddObject(lists);
+        data.AddInt(78);
+
+        MessageData read = MessageData.CreateMessage(data.ToDataBytes());
+        Grid grid = new Grid();
+        read.Packet2Bean(grid);
+        object[] array = read.Packet2Array(typeof(List<int>));
+        List<List<int>> lists2 = new List<List<int>>();
+        read.Pakcet2ObjectRef(lists2);
+
+        Assert.Equal(new[] { new List<int> { 1, 2 }, new List<int> { 3 } }, grid.rows);
+        Assert.Equal(0, grid.board.levelCode);
+        Assert.Empty(grid.users);
+        Assert.Equal(77, grid.after);
+        Assert.Equal(lists[0], Assert.Single(array));
+        Assert.Equal(lists, lists2);
+        Assert.Equal(78, read.GetInt());
+    }
+
     [Fact]
     public void RoomPacketKeepsItsOpCodeApartFromItsBody()
     {
