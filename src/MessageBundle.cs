@@ -126,6 +126,7 @@ public class MessageBundle : MessageData
                     break;
                 case "byte":
                     {
+                        AddByte(messageStruct.GetByte(parameters[i]));
                     }
                     break;
                 case "short":
@@ -185,7 +186,7 @@ public class MessageBundle : MessageData
                 break;
             case "byte":
                 {
-
+                    AddByte((byte)data);
                 }
                 break;
             case "short":
@@ -255,6 +256,7 @@ public class MessageBundle : MessageData
                     break;
                 case "byte":
                     {
+                        mstruct.PutByte(parameterNames[i], GetByte());
                     }
                     break;
                 case "short":
@@ -573,7 +575,7 @@ public class MessageData
     /// <summary>
     /// Grows the buffer only when the cursor reaches its end, so a write never runs out of room.
     /// </summary>
-    private void AddByte(byte b)
+    protected void AddByte(byte b)
     {
 
         if (index >= data.Length)

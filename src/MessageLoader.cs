@@ -139,7 +139,7 @@ public class MessageParser
             string[] str = parameters[i].Trim().Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (!messageCacheType.HasParameter(str[1]))
             {
-                if (str[0].Contains("List"))
+                if (str[0].StartsWith("List<"))
                 {
                     messageCacheType.PutParameter(str[1], "List");
                     int startIndex= str[0].IndexOf('<');

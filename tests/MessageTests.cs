@@ -200,6 +200,28 @@ public class MessageTests
         Assert.Equal(77, read.GetInt());
     }
 
+    [Fact]
+    public void StructWithBytesRoundTripsAndALayoutNamedWithListParses()
+    {
+        string layout = "message Bag { byte kind; List<byte> codes; int after; }";
+        MessageStruct bag = new MessageStruct(MessageParser.ParseSingleContent(layout));
+        bag.PutByte("kind", 9);
+        MessageArray codes = MessageArray.CreateMessageArray("byte");
+        codes.AddByte(5);
+        codes.AddByte(250);
+        bag.PutMessageArray("codes", codes);
+        bag.PutInt("after", 77);
+
+        MessageBundle bundle = MessageBundle.CreateMessageBundle(MessageBundle.CreateMessageBundle(bag).ToDataBytes());
+        AMessageStruct read = bundle.PacketMessageStructByContent(layout);
+
+        Assert.Equal(9, read.GetByte("kind"));
+        MessageArray readCodes = ((MessageStruct)read).GetMessageArray("codes");
+        Assert.Equal(new byte[] { 5, 250 }, new[] { readCodes.GetByte(0), readCodes.GetByte(1) });
+        Assert.Equal(77, read.GetInt("after"));
+        Assert.Equal("ItemList", MessageParser.ParseSingleContent("message Box { ItemList all; }").GetParameterType("all"));
+    }
+
     public class Grid
     {
         public List<List<int>> rows = new List<List<int>>();
