@@ -675,9 +675,10 @@ public class MessageData
     public void AddString(String value)
     {
         byte[] b = Encoding.UTF8.GetBytes(value);
-        // clamp limits the prefix to 0..32767; for example, a 40000-byte string gets the prefix
-        // 32767.
+        // clamp limits the prefix to 0..32767 and only that many bytes are written; for example,
+        // a 40000-byte string gets the prefix 32767 and loses its last 7233 bytes.
         short t_len = (short)clamp(b.Length, byte.MinValue, short.MaxValue); //限定数据长度
+        Array.Resize(ref b, t_len);
 
         AddShort(t_len);
 

@@ -379,7 +379,7 @@ public class MessageStruct : AMessageStruct
     public override void PutMessageStruct(string name, MessageStruct mb)
     {
         CheckParameterExist(name);
-        datas.Add(name, mb);
+        datas[name] = mb;
     }
 
     public override MessageStruct GetMessageStruce(string name)
@@ -390,7 +390,7 @@ public class MessageStruct : AMessageStruct
     public void PutMessageArray(string name,MessageArray array)
     {
         CheckParameterExist(name);
-        datas.Add(name, array);
+        datas[name] = array;
     }
 
     public MessageArray GetMessageArray(string name)
