@@ -126,6 +126,7 @@ public class MessageBundle : MessageData
                     break;
                 case "byte":
                     {
+                        AddByte(messageStruct.GetByte(parameters[i]));
                     }
                     break;
                 case "short":
@@ -185,7 +186,7 @@ public class MessageBundle : MessageData
                 break;
             case "byte":
                 {
-
+                    AddByte((byte)data);
                 }
                 break;
             case "short":
@@ -255,6 +256,7 @@ public class MessageBundle : MessageData
                     break;
                 case "byte":
                     {
+                        mstruct.PutByte(parameterNames[i], GetByte());
                     }
                     break;
                 case "short":
@@ -573,7 +575,7 @@ public class MessageData
     /// <summary>
     /// Grows the buffer only when the cursor reaches its end, so a write never runs out of room.
     /// </summary>
-    private void AddByte(byte b)
+    protected void AddByte(byte b)
     {
 
         if (index >= data.Length)
@@ -673,9 +675,10 @@ public class MessageData
     public void AddString(String value)
     {
         byte[] b = Encoding.UTF8.GetBytes(value);
-        // clamp limits the prefix to 0..32767; for example, a 40000-byte string gets the prefix
-        // 32767.
+        // clamp limits the prefix to 0..32767 and only that many bytes are written; for example,
+        // a 40000-byte string gets the prefix 32767 and loses its last 7233 bytes.
         short t_len = (short)clamp(b.Length, byte.MinValue, short.MaxValue); //限定数据长度
+        Array.Resize(ref b, t_len);
 
         AddShort(t_len);
 
@@ -865,7 +868,8 @@ public class MessageData
 
     /// <summary>
     /// Writes public non-constant fields in GetFields order, the counterpart of Packet2Bean. A null
-    /// bean, including a null nested field value, writes nothing. A null string field throws from
+    /// bean writes nothing; a null list or nested field is written as a new one of its type (an
+    /// empty list, default fields), as Packet2Bean reads it. A null string field throws from
     /// Encoding.UTF8.GetBytes.
     /// </summary>
     public void AddBean(object bean)
@@ -908,11 +912,11 @@ public class MessageData
             {
                 // List fields go through AddObject, which writes a two-byte count and then each
                 // item.
-                AddObject(value);
+                AddObject(value ?? Activator.CreateInstance(type));
             }
             else
             {
-                AddBean(value);
+                AddBean(value ?? Activator.CreateInstance(type));
             }
 
         }
@@ -941,7 +945,7 @@ public class MessageData
             {
                 packetBaseType(ref o);
             }
-            else if (genericType == typeof(List<>))
+            else if (genericType.IsGenericType && genericType.GetGenericTypeDefinition() == typeof(List<>))
             {
                 this.Pakcet2Object(o);
             }
@@ -980,7 +984,7 @@ public class MessageData
                 {
                     packetBaseType(ref o);
                 }
-                else if (genericType == typeof(List<>))
+                else if (genericType.IsGenericType && genericType.GetGenericTypeDefinition() == typeof(List<>))
                 {
                     this.Pakcet2Object(o);
                 }
@@ -1024,7 +1028,7 @@ public class MessageData
                 {
                     packetBaseType(ref o);
                 }
-                else if (genericType == typeof(List<>))
+                else if (genericType.IsGenericType && genericType.GetGenericTypeDefinition() == typeof(List<>))
                 {
                     this.Pakcet2ObjectRef(o);
                 }

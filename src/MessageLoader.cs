@@ -139,7 +139,7 @@ public class MessageParser
             string[] str = parameters[i].Trim().Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (!messageCacheType.HasParameter(str[1]))
             {
-                if (str[0].Contains("List"))
+                if (str[0].StartsWith("List<"))
                 {
                     messageCacheType.PutParameter(str[1], "List");
                     int startIndex= str[0].IndexOf('<');
@@ -379,7 +379,7 @@ public class MessageStruct : AMessageStruct
     public override void PutMessageStruct(string name, MessageStruct mb)
     {
         CheckParameterExist(name);
-        datas.Add(name, mb);
+        datas[name] = mb;
     }
 
     public override MessageStruct GetMessageStruce(string name)
@@ -390,7 +390,7 @@ public class MessageStruct : AMessageStruct
     public void PutMessageArray(string name,MessageArray array)
     {
         CheckParameterExist(name);
-        datas.Add(name, array);
+        datas[name] = array;
     }
 
     public MessageArray GetMessageArray(string name)

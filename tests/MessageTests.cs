@@ -201,6 +201,62 @@ public class MessageTests
     }
 
     [Fact]
+    public void StructWithBytesRoundTripsAndALayoutNamedWithListParses()
+    {
+        string layout = "message Bag { byte kind; List<byte> codes; int after; }";
+        MessageStruct bag = new MessageStruct(MessageParser.ParseSingleContent(layout));
+        bag.PutByte("kind", 9);
+        MessageArray codes = MessageArray.CreateMessageArray("byte");
+        codes.AddByte(5);
+        codes.AddByte(250);
+        bag.PutMessageArray("codes", codes);
+        bag.PutInt("after", 77);
+
+        MessageBundle bundle = MessageBundle.CreateMessageBundle(MessageBundle.CreateMessageBundle(bag).ToDataBytes());
+        AMessageStruct read = bundle.PacketMessageStructByContent(layout);
+
+        Assert.Equal(9, read.GetByte("kind"));
+        MessageArray readCodes = ((MessageStruct)read).GetMessageArray("codes");
+        Assert.Equal(new byte[] { 5, 250 }, new[] { readCodes.GetByte(0), readCodes.GetByte(1) });
+        Assert.Equal(77, read.GetInt("after"));
+        Assert.Equal("ItemList", MessageParser.ParseSingleContent("message Box { ItemList all; }").GetParameterType("all"));
+    }
+
+    public class Grid
+    {
+        public List<List<int>> rows = new List<List<int>>();
+        public Intlevel board;
+        public List<Bnuser> users;
+        public int after;
+    }
+
+    [Fact]
+    public void BeanWithListsOfListsAndNullFieldsRoundTrips()
+    {
+        MessageData data = new MessageData();
+        data.AddBean(new Grid { rows = { new List<int> { 1, 2 }, new List<int> { 3 } }, after = 77 });
+        List<List<int>> lists = new List<List<int>> { new List<int> { 4, 5 } };
+        data.AddObject(lists);
+        data.AddObject(lists);
+        data.AddInt(78);
+
+        MessageData read = MessageData.CreateMessage(data.ToDataBytes());
+        Grid grid = new Grid();
+        read.Packet2Bean(grid);
+        object[] array = read.Packet2Array(typeof(List<int>));
+        List<List<int>> lists2 = new List<List<int>>();
+        read.Pakcet2ObjectRef(lists2);
+
+        Assert.Equal(new[] { new List<int> { 1, 2 }, new List<int> { 3 } }, grid.rows);
+        Assert.Equal(0, grid.board.levelCode);
+        Assert.Empty(grid.users);
+        Assert.Equal(77, grid.after);
+        Assert.Equal(lists[0], Assert.Single(array));
+        Assert.Equal(lists, lists2);
+        Assert.Equal(78, read.GetInt());
+    }
+
+    [Fact]
     public void RoomPacketKeepsItsOpCodeApartFromItsBody()
     {
         BerryServer.MessageData message = new BerryServer.MessageData();
