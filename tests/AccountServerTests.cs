@@ -1,4 +1,4 @@
-// Account, server and ranking jobs (issue 5), played through the scene against the in-process
+// Account, server and ranking jobs, played through the scene against the in-process
 // server stand-in: sign-in, main-menu refresh, rename, ads, hints, on-the-hour list, search, ranks,
 // rank reward, Google sign-in, pushed messages and the mail item.
 using System;

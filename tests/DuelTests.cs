@@ -1,4 +1,4 @@
-// Online duel (issues 6 and 10) against the match and room server stand-ins, played through the
+// Online duel against the match and room server stand-ins, played through the
 // scene. The other player is a second signed-in client on the same servers, using the game's own
 // services, or (two players) a second example program on a save folder of its own.
 using System.Collections.Generic;
@@ -198,7 +198,7 @@ public class DuelTests
         Assert.True(game.RunUntil(() => RivalGot(LobbyOperationCode.Server_TimeOut) != null));
     }
 
-    /// <summary>Issue 10: player B is the example program; A's digits reach A's board and B's screen,
+    /// <summary>Player B is the example program; A's digits reach A's board and B's screen,
     /// and A's full board, its last digit included, ends the duel for both.</summary>
     [Fact]
     public void TwoPlayersSeeEachOthersDigitsAndAFullBoardEndsTheDuel()
@@ -240,7 +240,7 @@ public class DuelTests
             Assert.True(game.RunUntil(() => a.Any(m => m.GetOperationCode() == (byte)LobbyOperationCode.Server_Win)));
             Assert.True(game.RunUntil(() => bShows("[Log] 收到消息：" + (byte)LobbyOperationCode.Server_Win)));
             playerB.StandardInput.WriteLine("show");
-            Assert.True(game.RunUntil(() => bShows("UIRoot/Canvas_Main_Game/slider_net/text_outherProgress: " + blanks.Length + "/" + blanks.Length)), "issue 16: A's finishing digit did not reach B");
+            Assert.True(game.RunUntil(() => bShows("UIRoot/Canvas_Main_Game/slider_net/text_outherProgress: " + blanks.Length + "/" + blanks.Length)), "A's finishing digit did not reach B");
         }
         finally
         {

@@ -1,4 +1,4 @@
-// Single-player jobs (issue 4), played through the scene the example builds: challenge levels and
+// Single-player jobs, played through the scene the example builds: challenge levels and
 // their progress, board tools, the tip key, random boards, search, leaving and coming back, the
 // escape key, help pages, night mode, the test game, settings and the frame counter.
 using System;
