@@ -30,18 +30,18 @@ public class ChessBoard4x4 : MonoBehaviour
         var items = info.ToCharArray();
         for (int i = 0; i < items.Length; i++)
         {
-            string info2 = items[i] + string.Empty;
-            if (info2 == "*")
+            string cell = items[i] + string.Empty;
+            if (cell == "*")
             {
                 selectitems[i].selectType = SelectType.Disable;
                 selectitems[i].SetColor(GameController.Instance.disableColor);
-                selectitems[i].SetTextValue(info2);
+                selectitems[i].SetTextValue(cell);
             }
             else
             {
-                if (info2 != "0")
+                if (cell != "0")
                 {
-                    selectitems[i].SetTextValue(info2);
+                    selectitems[i].SetTextValue(cell);
                     selectitems[i].selectType = SelectType.Static;
                 }
                 else
@@ -49,7 +49,7 @@ public class ChessBoard4x4 : MonoBehaviour
                     selectitems[i].SetTextValue(string.Empty);
                     selectitems[i].selectType = SelectType.Dynamic;
                 }
-                selectitems[i].value = int.Parse(info2);
+                selectitems[i].value = int.Parse(cell);
                 GameController.Instance.RegistItem(selectitems[i]);
             }
         }
@@ -90,20 +90,20 @@ public class ChessBoard4x4 : MonoBehaviour
         {
             for (int j = 0; j < info.GetLength(1); j++)
             {
-                var values = selectitems.FindAll(v1 => v1.group == group);
-                for (int i2 = 0; i2 < values.Count; i2++)
+                var values = selectitems.FindAll(item => item.group == group);
+                for (int k = 0; k < values.Count; k++)
                 {
-                    if (info[i, j][i2] == 0)
+                    if (info[i, j][k] == 0)
                     {
-                        values[i2].SetTextValue(string.Empty);
-                        values[i2].selectType = SelectType.Dynamic;
+                        values[k].SetTextValue(string.Empty);
+                        values[k].selectType = SelectType.Dynamic;
                     }
                     else
                     {
-                        values[i2].SetTextValue(string.Empty + info[i, j][i2]);
-                        values[i2].selectType = SelectType.Static;
+                        values[k].SetTextValue(string.Empty + info[i, j][k]);
+                        values[k].selectType = SelectType.Static;
                     }
-                    GameController.Instance.RegistItem(values[i2]);
+                    GameController.Instance.RegistItem(values[k]);
                 }
                 group++;
             }

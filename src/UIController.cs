@@ -121,8 +121,8 @@ public class UIController : MonoBehaviour
         StartCoroutine(HTimer.IntervalTiming(0.001f, delegate ()
         {
             UISelectItem item = GameController.Instance.GetEmptySelectItem();
-            string resuluvalue = GameController.Instance.GetResultValue(item.index);
-            iserror = !GameController.Instance.ValueInput(item, resuluvalue);
+            string resultValue = GameController.Instance.GetResultValue(item.index);
+            iserror = !GameController.Instance.ValueInput(item, resultValue);
         }, delegate ()
         {
             
@@ -325,7 +325,6 @@ public class UIController : MonoBehaviour
 
                 authCode = GooglePlayGames.PlayGamesPlatform.Instance.GetServerAuthCode();
                 Debug.Log("登录成功");
-                string url = ((GooglePlayGames.PlayGamesLocalUser)UnityEngine.Social.localUser).Email;
                 string token = ((GooglePlayGames.PlayGamesLocalUser)UnityEngine.Social.localUser).GetIdToken();
                 BerryNetObj.Instance.HttpPostBytes(HttpUrls.GetURL("wxlogin"), delegate (byte[] b)
                 {

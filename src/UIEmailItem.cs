@@ -38,8 +38,8 @@ public class UIEmailItem : MonoBehaviour, IPointerClickHandler
             iamgeEmailIcon.sprite = sprites[1];
         }
     }
-    public void SetAction(Action<UIEmailItem> aciton)
+    public void SetAction(Action<UIEmailItem> action)
     {
-        onItemClick = aciton;
+        onItemClick = action;
     }
 }

@@ -81,9 +81,9 @@ public class UIKey : MonoBehaviour, IPointerClickHandler {
         GetComponent<Image>().color = _color;
     }
 
-    public void SetSprite(Sprite _color)
+    public void SetSprite(Sprite sprite)
     {
-        GetComponent<Image>().sprite = _color;
+        GetComponent<Image>().sprite = sprite;
     }
 
     public void SetFlag(Color _color) {

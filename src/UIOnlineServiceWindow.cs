@@ -25,7 +25,7 @@ public class UIOnlineServiceWindow : HWindowBase
     int selfCount;
     int outherCount;
     int time;
-    Coroutine macthCoroutine;
+    Coroutine matchCoroutine;
     protected override void OnCreate()
     {
         base.OnCreate();
@@ -82,7 +82,7 @@ public class UIOnlineServiceWindow : HWindowBase
                 }
         }
     }
-    public void HandleMatchhDebug(ExitGames.Client.Photon.DebugLevel level, string message)
+    public void HandleMatchDebug(ExitGames.Client.Photon.DebugLevel level, string message)
     {
         StopAllCoroutines();
         Shut();
@@ -155,7 +155,7 @@ public class UIOnlineServiceWindow : HWindowBase
         joinQueue.AddInt(PlayerData.userinfo.uid);
         matchService.SendMessageData(MatchOperationCode.Match_TRYJOIN, joinQueue);
         int i = 0;
-        macthCoroutine = StartCoroutine(HTimer.IntervalTiming(1, delegate ()
+        matchCoroutine = StartCoroutine(HTimer.IntervalTiming(1, delegate ()
         {
             string originString = ChartManager.Instance.GetTextByID("15011");
             i++;
@@ -169,7 +169,7 @@ public class UIOnlineServiceWindow : HWindowBase
         SDKManager.instance.ShowBanner();
         matchService.Connect("203.0.113.10:5015", "SDMatchServer");
         matchService.HandleOperationResponseEvent = HandleOperationResponse;
-        matchService.HandleDebugEvent = HandleMatchhDebug;
+        matchService.HandleDebugEvent = HandleMatchDebug;
         roomService.HandleOperationResponseEvent = HandleRoomOperationResponse;
         roomService.HandleOperationResponseEvent += OnReceiveHandler;
         gameWindow = HWindowManager.Instance.GetWindow("Canvas_Main_Game") as UIMainGameWindow;

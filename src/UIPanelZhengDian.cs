@@ -83,8 +83,8 @@ public class UIPanelZhengDian : UIPanel , OnScrollChangeListener{
             msg.Pakcet2Object(il2);
             for (int i = 0; i < il2.Count; i++) {
                 GameObject item = listview.AddItem(-1, false);
-                UIZhengdianItem uidli = item.GetComponent<UIZhengdianItem>();
-                uidli.SetInfo(il2[i], leveltype);
+                UIZhengdianItem zhengdianItem = item.GetComponent<UIZhengdianItem>();
+                zhengdianItem.SetInfo(il2[i], leveltype);
                 listview.AlignVertical(-1);
             }
             listview.AlignVertical(bottom.sizeDelta.y, -1);
@@ -122,8 +122,8 @@ public class UIPanelZhengDian : UIPanel , OnScrollChangeListener{
             for (int i = 0; i < il2.Count; i++) {
                 GameObject item = listview.AddItem(-1, true);
                 AlignHeight(item.GetComponent<RectTransform>());
-                UIZhengdianItem uidli = item.GetComponent<UIZhengdianItem>();
-                uidli.SetInfo(il2[i], leveltype);
+                UIZhengdianItem zhengdianItem = item.GetComponent<UIZhengdianItem>();
+                zhengdianItem.SetInfo(il2[i], leveltype);
             }
             listview.scrollRect.velocity = Vector2.zero;
             bottom.SetSiblingIndex(10000);
@@ -135,8 +135,7 @@ public class UIPanelZhengDian : UIPanel , OnScrollChangeListener{
             MessageData msg = new MessageData();
             msg.AddInt(PlayerData.GetUserInfo().uid);
             msg.AddInt(leveltype);
-            int nextpage = page + 1;
-            msg.AddInt(nextpage);
+            msg.AddInt(page + 1);
             return msg;
         });
     }

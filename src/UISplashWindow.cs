@@ -25,7 +25,6 @@ public class UISplashWindow : MonoBehaviour
     IEnumerator AsyncLoad()
     {
 
-        asy = null;
         asy = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("main");
         yield return asy;
     }
@@ -83,7 +82,7 @@ public class UISplashWindow : MonoBehaviour
             },
                 delegate ()
                 {
-                    Debug.Log("发送书记");
+                    Debug.Log("发送数据");
                     return SystemInfo.deviceUniqueIdentifier;
 
                 });

@@ -62,8 +62,7 @@ public class ZRandom
     /// <returns></returns>
     public static int GetRandom(int _Min, int _Max)
     {
-        int rand = Random.Next(_Min, _Max);
-        return rand;
+        return Random.Next(_Min, _Max);
     }
 
 }
