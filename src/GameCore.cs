@@ -57,8 +57,7 @@ public class GameCore
     {
         // Seeds GameUtils with a fresh seed so draws made before any CreateRandomMap call are not
         // fixed; CreateRandomMap reseeds anyway.
-        var result = GameUtils.CreateRandomSeed();
-        GameUtils.SetSeed(result);
+        GameUtils.SetSeed(GameUtils.CreateRandomSeed());
     }
     public string CreateRandomMap(int seed, int type)
     {
@@ -73,28 +72,27 @@ public class GameCore
         switch (type)
         {
             case 0:
-                var result1 = Generate4();
+                result = Generate4();
                 for (int i = 0; i < 2; i++)
                 {
                     for (int j = 0; j < 2; j++)
                     {
-                        // Only the cell at index count keeps its value; e.g. count 2 zeroes cells
-                        // 0, 1 and 3 of the block.
-                        var count = GameUtils.Random(0, 4);
+                        // Only the cell at index keptIndex keeps its value; e.g. keptIndex 2 zeroes
+                        // cells 0, 1 and 3 of the block.
+                        var keptIndex = GameUtils.Random(0, 4);
                         for (int k = 0; k < 4; k++)
                         {
-                            if (count == k)
+                            if (keptIndex == k)
                             {
                                 continue;
                             }
-                            result1[i, j][k] = 0;
+                            result[i, j][k] = 0;
                         }
                     }
                 }
-                result = result1;
                 break;
             case 1:
-                var result2 = Generate6();
+                result = Generate6();
                 for (int i = 0; i < 3; i++)
                 {
                     for (int j = 0; j < 2; j++)
@@ -119,14 +117,13 @@ public class GameCore
                             {
                                 continue;
                             }
-                            result2[i, j][k] = 0;
+                            result[i, j][k] = 0;
                         }
                     }
                 }
-                result = result2;
                 break;
             case 2:
-                var result3 = Generate9();
+                result = Generate9();
 
                 for (int i = 0; i < 3; i++)
                 {
@@ -150,14 +147,13 @@ public class GameCore
                             {
                                 continue;
                             }
-                            result3[i, j][k] = 0;
+                            result[i, j][k] = 0;
                         }
                     }
                 }
-                result = result3;
                 break;
             case 3:
-                var result4 = Generate9();
+                result = Generate9();
                 for (int i = 0; i < 3; i++)
                 {
                     for (int j = 0; j < 3; j++)
@@ -177,14 +173,13 @@ public class GameCore
                             {
                                 continue;
                             }
-                            result4[i, j][k] = 0;
+                            result[i, j][k] = 0;
                         }
                     }
                 }
-                result = result4;
                 break;
             case 4:
-                var result5 = Generate9();
+                result = Generate9();
 
                 for (int i = 0; i < 3; i++)
                 {
@@ -205,11 +200,10 @@ public class GameCore
                             {
                                 continue;
                             }
-                            result5[i, j][k] = 0;
+                            result[i, j][k] = 0;
                         }
                     }
                 }
-                result = result5;
                 break;
         }
         List<string> array = new List<string>();
@@ -258,9 +252,9 @@ public class GameCore
         // front part to the end, so all four values stay present exactly once.
         for (int i = 0; i < first.Count; i++)
         {
-            var index = first[GameUtils.Random(0, first.Count - i)];
-            first.Remove(index);
-            first.Add(index);
+            var value = first[GameUtils.Random(0, first.Count - i)];
+            first.Remove(value);
+            first.Add(value);
         }
         result[0, 0] = first;
         PrintList(first);
@@ -346,9 +340,9 @@ public class GameCore
         // Same move-to-end shuffle as Generate4, here drawing from the first Count - i entries.
         for (int i = 0; i < first.Count; i++)
         {
-            var index = first[GameUtils.Random(0, first.Count - i)];
-            first.Remove(index);
-            first.Add(index);
+            var value = first[GameUtils.Random(0, first.Count - i)];
+            first.Remove(value);
+            first.Add(value);
         }
         result[0, 0] = first;
         PrintList(first);
@@ -367,9 +361,9 @@ public class GameCore
             {
                 for (int j = 0; j < 3; j++)
                 {
-                    var index = twoVertical[i][GameUtils.Random(0, 3-j)];
-                    twoResult_1.Add(index);
-                    twoVertical[i].Remove(index);
+                    var value = twoVertical[i][GameUtils.Random(0, 3-j)];
+                    twoResult_1.Add(value);
+                    twoVertical[i].Remove(value);
                 }
             }
             result[0, 1] = twoResult_1;
@@ -477,9 +471,9 @@ public class GameCore
 
         for (int i = 0; i < first.Count; i++)
         {
-            var index = first[GameUtils.Random(0, first.Count - i)];
-            first.Remove(index);
-            first.Add(index);
+            var value = first[GameUtils.Random(0, first.Count - i)];
+            first.Remove(value);
+            first.Add(value);
         }
 
         result[0, 0] = first;
@@ -521,9 +515,9 @@ public class GameCore
         {
             for (int j = 0; j < 3; j++)
             {
-                var index = verticalArray[i][GameUtils.Random(0, 3 - j)];
-                thirdHorizontal.Add(index);
-                verticalArray[i].Remove(index);
+                var value = verticalArray[i][GameUtils.Random(0, 3 - j)];
+                thirdHorizontal.Add(value);
+                verticalArray[i].Remove(value);
             }
         }
         result[0, 2] = thirdHorizontal;
@@ -564,9 +558,9 @@ public class GameCore
         {
             for (int j = 0; j < 3; j++)
             {
-                var index = fourthVertical[i][GameUtils.Random(0, 3 - j)];
-                seventh[j * 3 + i] = index;
-                fourthVertical[i].Remove(index);
+                var value = fourthVertical[i][GameUtils.Random(0, 3 - j)];
+                seventh[j * 3 + i] = value;
+                fourthVertical[i].Remove(value);
             }
         }
 
@@ -623,10 +617,10 @@ public class GameCore
             var eightHorizontal = new List<List<int>>();
             // Row sets for block (1,2) take six values at a time from GameUtils.ListPlus2(fourth,
             // fifth, 3), at offsets 0, 6 and 12 for rows 0 to 2.
-            var temp = GameUtils.ListPlus2(fourth, fifth,3);
-            eightHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), temp.GetRange(0, 6)));
-            eightHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), temp.GetRange(6, 6)));
-            eightHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), temp.GetRange(12, 6)));
+            var eightRowValue = GameUtils.ListPlus2(fourth, fifth,3);
+            eightHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), eightRowValue.GetRange(0, 6)));
+            eightHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), eightRowValue.GetRange(6, 6)));
+            eightHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), eightRowValue.GetRange(12, 6)));
 
             var eightVertical = new List<List<int>>();
             eightVertical.Add(GameUtils.SetSubtract(nums_9.ToList(), GameUtils.GetListRangeColumn(thirdHorizontal, 3, 0)));
@@ -645,10 +639,10 @@ public class GameCore
             }
             //第九
             var nineHorizontal = new List<List<int>>();
-            var eight = GameUtils.ListPlus2(seventh, sixth, 3);
-            nineHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), eight.GetRange(0, 6)));
-            nineHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), eight.GetRange(6, 6)));
-            nineHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), eight.GetRange(12, 6)));
+            var nineRowValue = GameUtils.ListPlus2(seventh, sixth, 3);
+            nineHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), nineRowValue.GetRange(0, 6)));
+            nineHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), nineRowValue.GetRange(6, 6)));
+            nineHorizontal.Add(GameUtils.SetSubtract(nums_9.ToList(), nineRowValue.GetRange(12, 6)));
 
             var nineVertical = new List<List<int>>();
             var nineValue = GameUtils.ListPlus(thirdHorizontal, eighth);
@@ -713,7 +707,7 @@ public class GameCore
     /// </summary>
     private List<int> GetSingle(List<int>[,] result)
     {
-        var value = new List<int>();
+        var values = new List<int>();
         // Works on a copy because draws and strikes remove entries, and a restart needs the
         // original candidate lists.
         var copy = CopyArray(result);
@@ -722,18 +716,18 @@ public class GameCore
             for (int j = 0; j < copy.GetLength(1); j++)
             {
                 var array = copy[i, j];
-                var index = array[GameUtils.Random(0, array.Count)];
-                value.Add(index);
-                array.Remove(index);
+                var value = array[GameUtils.Random(0, array.Count)];
+                values.Add(value);
+                array.Remove(value);
                
-                if (!RemoveSameValue(ref copy, index, i, j))
+                if (!RemoveSameValue(ref copy, value, i, j))
                 {
-                    value.Clear();
+                    values.Clear();
                     return GetSingle(result);
                 }
             }
         }
-        return value;
+        return values;
     }
     /// <summary>
     /// 拷贝二维数组
@@ -747,9 +741,7 @@ public class GameCore
         {
             for (int j = 0; j < array.GetLength(1); j++)
             {
-                var list = array[i, j];
-                var copyList = GameUtils.CopyArrays(list.ToArray());
-                result[i, j] = copyList;
+                result[i, j] = GameUtils.CopyArrays(array[i, j].ToArray());
             }
         }
         return result;
@@ -809,15 +801,15 @@ public class GameCore
         {
             if (GameUtils.DontContainsList(slist, tempList))
             {
-                var index = RandomGetValue(slist, tempList);
-                tempList.Remove(index);
+                var value = RandomGetValue(slist, tempList);
+                tempList.Remove(value);
                 if (isRow)
                 {
-                    slist[line * count + i] = index;
+                    slist[line * count + i] = value;
                 }
                 else
                 {
-                    slist[count*i+line] = index;
+                    slist[count*i+line] = value;
                 }
             }
             else

@@ -94,8 +94,7 @@ public class GameUtils
         string str = string.Empty;
         // The seed is stored on GameCore before the puzzle is built.
         GameCore.zhengdiaoCode = seed;
-        SudokuCore gc = new SudokuCore(seed, level);
-        int[,] data = gc.mySudoku();
+        int[,] data = new SudokuCore(seed, level).mySudoku();
 
         // Flattens the grid row by row into decimal text; for example, a first row of 5, 3, 0
         // starts the string with "530".
@@ -103,7 +102,7 @@ public class GameUtils
         {
             for (int j = 0; j < data.GetLength(1); j++)
             {
-                str += string.Empty + data[i, j];
+                str += data[i, j];
 
             }
         }
@@ -167,17 +166,17 @@ public class GameUtils
     /// 获取List范围列数据
     /// </summary>
     /// <param name="list"></param>
-    /// <param name="row"></param>
+    /// <param name="rowLength"></param>
     /// <param name="column"></param>
     /// <returns></returns>
-    public static List<int> GetListRangeColumn(List<int> list, int row, int column)
+    public static List<int> GetListRangeColumn(List<int> list, int rowLength, int column)
     {
         List<int> l = new List<int>();
         for (int i = 0; i < list.Count; i++)
         {
-            // Treats list as rows of length row and keeps one column: with 9 items, row 3 and
-            // column 1, it picks indices 1, 4 and 7.
-            if (i % row == column)
+            // Treats list as rows of length rowLength and keeps one column: with 9 items,
+            // rowLength 3 and column 1, it picks indices 1, 4 and 7.
+            if (i % rowLength == column)
             {
                 l.Add(list[i]);
             }
@@ -224,7 +223,7 @@ public class GameUtils
                 list.Add(list2[j]);
             }
         }
-        return list.ToList() ;
+        return list;
     }
     /// <summary>
     /// 检查List中是否包含相同数据
@@ -233,7 +232,7 @@ public class GameUtils
     /// <returns></returns>
     public static bool ContainSameData(List<int> list)
     {
-        bool flag = false;
+        bool result = false;
         for (int i = 0; i < list.Count; i++)
         {
             // A LastIndexOf that differs from i means the value occurs again later, so the first
@@ -241,11 +240,11 @@ public class GameUtils
             int lastindex = list.LastIndexOf(list[i]);
             if (lastindex != i)
             {
-                flag = true;
+                result = true;
                 break;
             }
         }
-        return flag;
+        return result;
     }
 
     /// <summary>
@@ -257,7 +256,6 @@ public class GameUtils
     {
         string second; string minute; string hour;
 
-        string result = string.Empty;
         // Example: 3725 gives s = 5, m = 62, min = 2 and h = 1, so the result is "01:02:05"; hours
         // are not capped.
         int s = time % 60; int m = time / 60;
@@ -267,8 +265,7 @@ public class GameUtils
         minute = (min < 10) ? ("0" + min) : (min + string.Empty);
         second = (s < 10) ? ("0" + s) : (s + string.Empty);
 
-        result = hour + ":" + minute + ":" + second;
-        return result;
+        return hour + ":" + minute + ":" + second;
     }
 
     /// <summary>
@@ -295,15 +292,13 @@ public class GameUtils
     {
         string minute; string second;
 
-        string result = string.Empty;
         // Minutes are not wrapped into hours: 3725 gives "62:05".
         int s = time % 60; int m = time / 60;
 
         minute = (m < 10) ? ("0" + m) : (m + string.Empty);
         second = (s < 10) ? ("0" + s) : (s + string.Empty);
 
-        result = minute + ":" + second;
-        return result;
+        return minute + ":" + second;
     }
 
     /// <summary>
@@ -345,8 +340,8 @@ public class GameUtils
         string[] ppstrs = AssetManager.Instance.LoadText("ppword").Split('\n');
         foreach (var item in ppstrs)
         {
-            string temp = ConvertStr(item);
-            if (temp != string.Empty && (str.Contains(temp) || str == temp))
+            string word = ConvertStr(item);
+            if (word != string.Empty && (str.Contains(word) || str == word))
             {
                 result = false;
                 break;
