@@ -107,8 +107,7 @@ public class GameController : MonoBehaviour
     }
     public List<UISelectItem> GetASameGridBlocks(int grid)
     {
-        List<UISelectItem> _list = allItem.FindAll(v1 => v1.group == grid);
-        return _list;
+        return allItem.FindAll(v1 => v1.group == grid);
 	}
 
     /// <summary>
@@ -185,12 +184,12 @@ public class GameController : MonoBehaviour
     }
     public void Clear()
     {
-        foreach (var i in allItem)
+        foreach (var item in allItem)
         {
-            i.SetColor(defaultColor);
-            i.SetTextColor(textDefaultColor);
-            i.CancleFlag();
-            i.onSelect = null;
+            item.SetColor(defaultColor);
+            item.SetTextColor(textDefaultColor);
+            item.CancleFlag();
+            item.onSelect = null;
         }
         allItem.Clear();
         OperateionStepStack.Clear();
@@ -250,9 +249,7 @@ public class GameController : MonoBehaviour
     }
     public string GetResultValue(Position2 position)
     {
-        string ans = string.Empty;
-        ans = GameMain.Instance.GetCurrentResult(position.x * mode + position.y);
-        return ans;
+        return GameMain.Instance.GetCurrentResult(position.x * mode + position.y);
     }
 
     public UISelectItem GetEmptySelectItem() {
@@ -271,19 +268,19 @@ public class GameController : MonoBehaviour
             if (!key.isFlag)
             {
                 currentSelectItem.SetFlagValue(key_value, key.key);
-                OperationStep os_1 = new OperationStep();
-                os_1.SetSetp(currentSelectItem.index, key_value + string.Empty, 3);
-                os_1._params = currentSelectItem.GetFlagValue().ToList();
-                RegistOperationStep(os_1);
+                OperationStep step = new OperationStep();
+                step.SetSetp(currentSelectItem.index, key_value + string.Empty, 3);
+                step._params = currentSelectItem.GetFlagValue().ToList();
+                RegistOperationStep(step);
             }
             else
             {
                 currentSelectItem.SetFlagValue(key_value, string.Empty);
 
-                OperationStep os_2 = new OperationStep();
-                os_2.SetSetp(currentSelectItem.index, key_value + string.Empty, 3);
-                os_2._params = currentSelectItem.GetFlagValue().ToList();
-                RegistOperationStep(os_2);
+                OperationStep step = new OperationStep();
+                step.SetSetp(currentSelectItem.index, key_value + string.Empty, 3);
+                step._params = currentSelectItem.GetFlagValue().ToList();
+                RegistOperationStep(step);
             }
             currentSelectItem.SetFlagColors(textWhiteColor);
             CheckAndFlagErrorBlock();
@@ -311,7 +308,7 @@ public class GameController : MonoBehaviour
     }
     public bool ValueInput(UISelectItem item, string value)
     {
-        bool iswin = false;
+        bool hasError = false;
         if (item != null && item.selectType == SelectType.Dynamic)
         {
             item.SetTextValue(value);
@@ -319,13 +316,13 @@ public class GameController : MonoBehaviour
         else
         {
             UIDialog.Instance.ShowDialog("Tips", "error");
-            iswin = true;
+            hasError = true;
         }
 
-        if (!iswin)
-            iswin = CheckAndFlagErrorBlock();
+        if (!hasError)
+            hasError = CheckAndFlagErrorBlock();
 
-        return iswin;
+        return hasError;
     }
     public void ValueInput(string value, bool isRegainOperation = false)
     {
@@ -413,9 +410,7 @@ public class GameController : MonoBehaviour
     }
     public int GetBlankCount()
     {
-        int count = 0;
-        count = allItem.FindAll(v1 => v1.selectType == SelectType.Dynamic).Count;
-        return count;
+        return allItem.FindAll(v1 => v1.selectType == SelectType.Dynamic).Count;
     }
     public bool CheckAndFlagErrorBlock()
     {
@@ -429,34 +424,33 @@ public class GameController : MonoBehaviour
 
         for (int i = 0; i < mode; i++)
         {
-            var lc = ContainSameData(allItem.FindAll(v1 => v1.index.x == i && v1.text_value.text != string.Empty && v1.selectType != SelectType.Mask));
-            for (int j = 0; j < lc.Count; j++)
+            var sameInRow = ContainSameData(allItem.FindAll(v1 => v1.index.x == i && v1.text_value.text != string.Empty && v1.selectType != SelectType.Mask));
+            for (int j = 0; j < sameInRow.Count; j++)
             {
-                lc[j].SetColor(errorColor);
-                lc[j].isError = true;
-                Debug.Log("错误行 " + lc[j].index + "-" + lc[j].text_value.text);
+                sameInRow[j].SetColor(errorColor);
+                sameInRow[j].isError = true;
+                Debug.Log("错误行 " + sameInRow[j].index + "-" + sameInRow[j].text_value.text);
                 ret = true;
             }
         }
 
         for (int i = 0; i < mode; i++)
         {
-            var lr = ContainSameData(allItem.FindAll(v1 => v1.index.y == i && v1.text_value.text != string.Empty && v1.selectType != SelectType.Mask));
-            for (int j = 0; j < lr.Count; j++)
+            var sameInColumn = ContainSameData(allItem.FindAll(v1 => v1.index.y == i && v1.text_value.text != string.Empty && v1.selectType != SelectType.Mask));
+            for (int j = 0; j < sameInColumn.Count; j++)
             {
-                lr[j].SetColor(errorColor);
-                lr[j].isError = true;
+                sameInColumn[j].SetColor(errorColor);
+                sameInColumn[j].isError = true;
                 ret = true;
             }
         }
         for (int i = 0; i < mode; i++)
         {
-            var g = allItem.FindAll(v1 => v1.group == i && v1.text_value.text != string.Empty && v1.selectType != SelectType.Mask);
-            var g_ = ContainSameData(g);
-            for (int j = 0; j < g_.Count; j++)
+            var sameInGroup = ContainSameData(allItem.FindAll(v1 => v1.group == i && v1.text_value.text != string.Empty && v1.selectType != SelectType.Mask));
+            for (int j = 0; j < sameInGroup.Count; j++)
             {
-                g_[j].SetColor(errorColor);
-                g_[j].isError=true;
+                sameInGroup[j].SetColor(errorColor);
+                sameInGroup[j].isError=true;
                 ret = true;
             }
         }
@@ -475,7 +469,7 @@ public class GameController : MonoBehaviour
     }
     public void ClearSelect()
     {
-        if (currentSelectItem == null || ((currentSelectItem.text_value.text == (string.Empty) && !currentSelectItem.CheckFlagHasValue())) || currentSelectItem.selectType == SelectType.Static)
+        if (currentSelectItem == null || (currentSelectItem.text_value.text == string.Empty && !currentSelectItem.CheckFlagHasValue()) || currentSelectItem.selectType == SelectType.Static)
             return;
         currentSelectItem.text_value.text = string.Empty;
         currentSelectItem.CancleFlag();
@@ -485,7 +479,7 @@ public class GameController : MonoBehaviour
         CheckAndFlagErrorBlock();
         if (OnOperateion != null)
         {
-            OnOperateion(250,currentSelectItem.index.x * mode + currentSelectItem.index.y,string.Empty);
+            OnOperateion((byte)RoomOperation.Remove,currentSelectItem.index.x * mode + currentSelectItem.index.y,string.Empty);
         }
     }
     public void FlagBlock()
@@ -509,26 +503,24 @@ public class GameController : MonoBehaviour
             item.SetTextValue(string.Empty);
             if (OnOperateion != null)
             {
-                OnOperateion(251,item.index.x * mode + item.index.y, string.Empty);
+                OnOperateion((byte)RoomOperation.Revocation,item.index.x * mode + item.index.y, string.Empty);
             }
             if (last != null && last.type != 3)
             {
-                OperationStep os_1 = last;
-                UISelectItem item_1 = GetUISelectItem(os_1.index);
-                item_1.SetTextValue(os_1.value);
+                UISelectItem lastItem = GetUISelectItem(last.index);
+                lastItem.SetTextValue(last.value);
             }
 
             if (last != null && last.type == 3)
             {
-                OperationStep os_1 = last;
-                UISelectItem item_1 = GetUISelectItem(os_1.index);
-                for (int i = 0; i < os_1._params.Count; i++)
+                UISelectItem lastItem = GetUISelectItem(last.index);
+                for (int i = 0; i < last._params.Count; i++)
                 {
-                    Debug.Log("---" + os_1._params[i]);
-                    item_1.SetFlagValue(i + 1, os_1._params[i]);
+                    Debug.Log("---" + last._params[i]);
+                    lastItem.SetFlagValue(i + 1, last._params[i]);
                 }
 
-                gm.uikeyboard.InitFlagInfo(os_1._params.ToArray());
+                gm.uikeyboard.InitFlagInfo(last._params.ToArray());
             }
         }
         else if (os.type == 1)
@@ -547,7 +539,7 @@ public class GameController : MonoBehaviour
                 item.SetTextValue(os.value);
                 if (OnOperateion != null)
                 {
-                    OnOperateion(250,item.index.x * mode + item.index.y, os.value);
+                    OnOperateion((byte)RoomOperation.Remove,item.index.x * mode + item.index.y, os.value);
                 }
             }
         }
@@ -558,22 +550,20 @@ public class GameController : MonoBehaviour
 
             if (last != null && last.type != 3)
             {
-                OperationStep os_1 = last;
-                UISelectItem item_1 = GetUISelectItem(os_1.index);
-                item_1.SetTextValue(os_1.value);
+                UISelectItem lastItem = GetUISelectItem(last.index);
+                lastItem.SetTextValue(last.value);
             }
 
             if (last != null && last.type == 3)
             {
-                OperationStep os_1 = last;
-                UISelectItem item_1 = GetUISelectItem(os_1.index);
-                for (int i = 0; i < os_1._params.Count; i++)
+                UISelectItem lastItem = GetUISelectItem(last.index);
+                for (int i = 0; i < last._params.Count; i++)
                 {
-                    Debug.Log("---"+os_1._params[i]);
-                    item_1.SetFlagValue(i+1, os_1._params[i]);
+                    Debug.Log("---"+last._params[i]);
+                    lastItem.SetFlagValue(i+1, last._params[i]);
                 }
 
-                gm.uikeyboard.InitFlagInfo(os_1._params.ToArray());
+                gm.uikeyboard.InitFlagInfo(last._params.ToArray());
             }
         }
         item.SetTextColor(textWhiteColor);
@@ -609,7 +599,7 @@ public class GameController : MonoBehaviour
             ValueInput(os.value + string.Empty, true);
             if (OnOperateion != null)
             {
-                OnOperateion(250,os.index.x * mode + os.index.y, os.value);
+                OnOperateion((byte)RoomOperation.Remove,os.index.x * mode + os.index.y, os.value);
             }
         }
 

@@ -110,7 +110,7 @@ public  class UIKeyBoard : UIPanel
         ClearKeys();
         for (int i = 0; i < count; i++)
         {
-            GameObject go = GameObject.Instantiate(keyPrefab) as GameObject;
+            GameObject go = GameObject.Instantiate(keyPrefab);
             go.transform.SetParent(keyRootContent);
             go.transform.localScale = Vector3.one;
             // Keeps the x and y left by the reparenting but forces local z to 0.
@@ -130,9 +130,9 @@ public  class UIKeyBoard : UIPanel
         // here.
         if (count == 9)
         {
-            GameObject tipGo = GameObject.Instantiate(tipsKeyPrefab) as GameObject;
+            GameObject tipGo = GameObject.Instantiate(tipsKeyPrefab);
             tipGo.transform.SetParent(keyRootContent);
-            tipGo.transform.localScale = new Vector3(1, 1, 1);
+            tipGo.transform.localScale = Vector3.one;
             tipGo.transform.localPosition = new Vector3(tipGo.transform.localPosition.x, tipGo.transform.localPosition.y, 0);
             tipGo.GetComponent<UIKey>().SetOnClickEvent(OnKeyClick);
             // OnKeyClick treats any key whose key is "tip" as the tip key, so this key never
