@@ -277,10 +277,10 @@ public class MessageBundle : MessageData
                         // Any other type must name a registered layout. The nested struct is
                         // attached to the parent before it is filled; the parent holds the
                         // reference, so filling it afterwards still populates the parent's field.
-                        MessageCacheType messageStruct = MessageLoader.GetMessgeStruct(type);
-                        if (messageStruct != null)
+                        MessageCacheType messageCacheType = MessageLoader.GetMessgeStruct(type);
+                        if (messageCacheType != null)
                         {
-                            MessageStruct struce = new MessageStruct(messageStruct);
+                            MessageStruct struce = new MessageStruct(messageCacheType);
                             UnityEngine.Debug.Log(parameterNames[i]+"-type:"+type);
                             mstruct.PutMessageStruct(parameterNames[i], struce);
                             PacketMessageStruct(struce);
@@ -694,9 +694,7 @@ public class MessageData
         int len = GetShort();
         byte[] b = GetBytes(len);
 
-        string value = String.Empty;
-        value = System.Text.Encoding.UTF8.GetString(b);
-        return value;
+        return System.Text.Encoding.UTF8.GetString(b);
     }
 
     public void AddFloat(float value)
@@ -798,9 +796,9 @@ public class MessageData
             {
                 // The list is created empty, and Pakcet2Object fills it by reading a two-byte
                 // count and then the elements.
-                object obj = Activator.CreateInstance(type);
-                this.Pakcet2Object(obj);
-                info.SetValue(bean, obj);
+                object list = Activator.CreateInstance(type);
+                this.Pakcet2Object(list);
+                info.SetValue(bean, list);
             }
             else
             {
@@ -852,9 +850,9 @@ public class MessageData
             }
             else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
-                object obj = Activator.CreateInstance(type);
-                this.Pakcet2Object(obj);
-                info.SetValue(bean, obj);
+                object list = Activator.CreateInstance(type);
+                this.Pakcet2Object(list);
+                info.SetValue(bean, list);
             }
             else
             {
@@ -906,7 +904,7 @@ public class MessageData
             else if (type == typeof(byte))
             {
                 AddByte((byte)value);
-                UnityEngine.Debug.Log("add byte :" + (byte)value);
+                UnityEngine.Debug.Log("add byte :" + value);
             }
             else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
@@ -927,11 +925,10 @@ public class MessageData
     /// object array. Primitives are read by packetBaseType, which picks the reader from the runtime
     /// type of a freshly created placeholder.
     /// </summary>
-    public object[] Packet2Array(Type obj)
+    public object[] Packet2Array(Type genericType)
     {
         int length = GetShort();
         System.Collections.ArrayList list = new System.Collections.ArrayList();
-        Type genericType = obj;
         for (int i = 0; i < length; i++)
         {
             // string has no parameterless constructor, so an empty string is created instead; its
@@ -1166,7 +1163,7 @@ public class MessageData
         int end = start + len;
         for (int i = start; i < end; i++)
         {
-            int n = ((int)b[i]) & 0xff;
+            int n = b[i] & 0xff;
             n <<= (--len) * 8;
             sum += n;
         }
