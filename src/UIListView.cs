@@ -34,7 +34,7 @@ public class UIListView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     /// </summary>
     public GameObject AddItem(int index = -1, bool align = false)
     {
-        GameObject item = Instantiate(itemPrefab) as GameObject;
+        GameObject item = Instantiate(itemPrefab);
         item.transform.SetParent(contentRect);
         item.transform.localScale = Vector3.one;
         item.SetActive(true);

@@ -68,7 +68,7 @@ public class UIPanelHelp : UIPanel
 
     private GameObject AddContent(GameObject template)
     {
-        GameObject content = Instantiate(template) as GameObject;
+        GameObject content = Instantiate(template);
         content.transform.SetParent(contentRoot);
         content.transform.localScale = Vector3.one;
         content.SetActive(true);
