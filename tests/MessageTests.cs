@@ -267,12 +267,12 @@ public class MessageTests
 
         BerryServer.MessageData received = new BerryServer.MessageData(bytes);
         Assert.Equal((byte)BerryServer.Lib.LobbyOperationCode.Server_StratGame, received.GetOperationCode());
-        Bnuser2 bu2 = new Bnuser2();
-        received.Pakcet2Object(bu2);
-        Assert.Equal(42, bu2.numid);
-        Assert.Equal(3, bu2.level);
-        Assert.Equal(7, bu2.list[0].UID);
-        Assert.Equal("x", bu2.list[0].name);
-        Assert.Equal(9, bu2.list[0].score);
+        Bnuser2 duel = new Bnuser2();
+        received.Pakcet2Object(duel);
+        Assert.Equal(42, duel.numid);
+        Assert.Equal(3, duel.level);
+        Assert.Equal(7, duel.list[0].UID);
+        Assert.Equal("x", duel.list[0].name);
+        Assert.Equal(9, duel.list[0].score);
     }
 }

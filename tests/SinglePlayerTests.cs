@@ -90,7 +90,7 @@ public class SinglePlayerTests
         }
     }
 
-    /// <summary>Jobs 1 and 2: board, clues and keys; a repeat in a row turns red; the finish panel, the saved
+    /// <summary>Board, clues and keys; a repeat in a row turns red; the finish panel, the saved
     /// progress the challenge panel shows, the next button, and the front and next buttons.</summary>
     [Theory]
     [InlineData("4_1", 4)]
@@ -143,7 +143,7 @@ public class SinglePlayerTests
         Assert.True(Shown("Canvas_Main_Game/btn_next"));
     }
 
-    /// <summary>Job 3: pencil marks, undo and redo of marks and digits, clear; undo after a step in
+    /// <summary>Pencil marks, undo and redo of marks and digits, clear; undo after a step in
     /// another cell brings back the cell's own earlier digit or marks, or empty; a mark after an undo ends the redo.</summary>
     [Fact]
     public void PencilUndoRedoAndClearWorkOnACell()
@@ -208,7 +208,7 @@ public class SinglePlayerTests
         g.Do("click btn_redo");
     }
 
-    /// <summary>Job 4: on a random 9x9 board the tip key tints the digits the cell can't take.</summary>
+    /// <summary>On a random 9x9 board the tip key tints the digits the cell can't take.</summary>
     [Fact]
     public void TipKeyTintsDigitsSeenByTheCellAndRestores()
     {
@@ -228,7 +228,7 @@ public class SinglePlayerTests
         Assert.All(Enumerable.Range(1, 9), d => Assert.Equal(Color.white, KeyColor(d)));
     }
 
-    /// <summary>Job 5: each random board type has its size and plays to the finish panel.</summary>
+    /// <summary>Each random board type has its size and plays to the finish panel.</summary>
     [Theory]
     [InlineData(0, 4, 2, 2)]
     [InlineData(1, 6, 2, 3)]
@@ -245,7 +245,7 @@ public class SinglePlayerTests
         Assert.Equal(g.TextAt("Canvas_Main_Game/text_time"), g.TextAt("Panel_LevelFinish/text_time"));
     }
 
-    /// <summary>Job 6: local search refuses an empty or unknown number and a locked level.</summary>
+    /// <summary>Local search refuses an empty or unknown number and a locked level.</summary>
     [Fact]
     public void LocalSearchStartsAnUnlockedLevelOnly()
     {
@@ -265,7 +265,7 @@ public class SinglePlayerTests
         AssertClues(g, 6, GameMain.Instance.level6[0].puzzle);
     }
 
-    /// <summary>Job 7: leaving saves the game; the list continues it with its digits, the continue
+    /// <summary>Leaving saves the game; the list continues it with its digits, the continue
     /// button resumes the level, delete removes it.</summary>
     [Fact]
     public void LeftGameIsListedContinuedAndDeleted()
@@ -298,7 +298,7 @@ public class SinglePlayerTests
         Assert.DoesNotContain(g.Screen(), line => line.Contains("DontItem"));
     }
 
-    /// <summary>Job 8: escape pauses a game and stops its clock; on the main menu it asks to quit.</summary>
+    /// <summary>Escape pauses a game and stops its clock; on the main menu it asks to quit.</summary>
     [Fact]
     public void EscapePausesTheGameAndQuitsFromTheMenu()
     {
@@ -319,7 +319,7 @@ public class SinglePlayerTests
         Assert.True(Application.QuitRequested);
     }
 
-    /// <summary>Job 9: each help page fills the named window's help panel.</summary>
+    /// <summary>Each help page fills the named window's help panel.</summary>
     [Theory]
     [InlineData("ShuDuAbout", "Canvas_Main_New", "10065", 10, 0)]
     [InlineData("ShuduDUIZHAN", "Canvas_Main", "20075", 13, 0)]
@@ -339,7 +339,7 @@ public class SinglePlayerTests
         Assert.Equal(images, help.contentRoot.GetComponentsInChildren<Image>(true).Count(i => i.sprite != null));
     }
 
-    /// <summary>Job 10: night mode shows and hides the mask; exit quits.</summary>
+    /// <summary>Night mode shows and hides the mask; exit quits.</summary>
     [Fact]
     public void NightModeTogglesTheMaskAndExitQuits()
     {
@@ -353,7 +353,7 @@ public class SinglePlayerTests
         Assert.True(Application.QuitRequested);
     }
 
-    /// <summary>Job 11: the test game fills in the level's answers, completes it and stops.</summary>
+    /// <summary>The test game fills in the level's answers, completes it and stops.</summary>
     [Fact]
     public void TestGameFillsTheAnswersAndCompletes()
     {
@@ -380,7 +380,7 @@ public class SinglePlayerTests
         return playing;
     }
 
-    /// <summary>Job 12: language and sound settings apply at once and are kept across a restart.</summary>
+    /// <summary>Language and sound settings apply at once and are kept across a restart.</summary>
     [Fact]
     public void LanguageAndSoundSettingsApplyAndAreKept()
     {
@@ -407,7 +407,7 @@ public class SinglePlayerTests
         Assert.True(KeyClicks(g));
     }
 
-    /// <summary>Job 13: the frame counter shows the rate of the frames run.</summary>
+    /// <summary>The frame counter shows the rate of the frames run.</summary>
     [Fact]
     public void FpsShowsTheFrameRate()
     {

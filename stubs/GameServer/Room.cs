@@ -25,7 +25,7 @@ namespace GameServer
             public DateTime startAt = DateTime.MaxValue;
             public bool started;
             public int time;
-            public float robot;
+            public float robotProgress;
         }
 
         readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
@@ -171,9 +171,9 @@ namespace GameServer
                     SendAll(room, LobbyOperationCode.Server_TimeCount, room.time);
                     if (room.machine && room.time % 3 == 0)
                     {
-                        room.robot = Math.Min(1f, room.robot + random.Next(1, 4) / 100f);
-                        SendAll(room, LobbyOperationCode.Server_Sync_RandomMode, room.robot);
-                        if (room.robot >= 1f)
+                        room.robotProgress = Math.Min(1f, room.robotProgress + random.Next(1, 4) / 100f);
+                        SendAll(room, LobbyOperationCode.Server_Sync_RandomMode, room.robotProgress);
+                        if (room.robotProgress >= 1f)
                         {
                             End(room, RobotUid);
                         }

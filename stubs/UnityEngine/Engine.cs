@@ -436,18 +436,18 @@ namespace UnityEngine
             {
                 if (!(c is Transform) && !c.destroyed)
                 {
-                    Component n = (Component)Activator.CreateInstance(c.GetType(), true);
-                    Attach(copy, n);
-                    map[c] = n;
+                    Component componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+                    Attach(copy, componentCopy);
+                    map[c] = componentCopy;
                 }
             }
             foreach (Transform child in source.tr.children)
             {
                 if (!child.destroyed)
                 {
-                    GameObject c = Shell(child.go, map);
-                    c.tr.parentT = copy.tr;
-                    copy.tr.children.Add(c.tr);
+                    GameObject childCopy = Shell(child.go, map);
+                    childCopy.tr.parentT = copy.tr;
+                    copy.tr.children.Add(childCopy.tr);
                 }
             }
             return copy;
