@@ -17,7 +17,7 @@ public class UIOnlineServiceWindow : HWindowBase
     public OnlineStatus onlineStatus = OnlineStatus.Lobby;
     public UIPanelDuizhanFinish panel_finish;
     BerryServer.BerryPeer berryRoomPeer;
-    Bnuser2 bu2 = new Bnuser2();
+    Bnuser2 duel = new Bnuser2();
     string roomID;
     bool isMachine;
     bool isRejoin;
@@ -114,9 +114,9 @@ public class UIOnlineServiceWindow : HWindowBase
                 {
                     Debug.Log("匹配成功->房间号：" + operationResponse.Parameters[(byte)1] + " 服务器地址：" + operationResponse[(byte)2]);
                     roomID = (string)operationResponse.Parameters[(byte)1];
-                    string[] ss = ((string)operationResponse[(byte)2]).Split(',');
+                    string[] servers = ((string)operationResponse[(byte)2]).Split(',');
                     roomService.Disconnect();
-                    roomService.Connect(IPUtils.FinalAddr(ss[0]));
+                    roomService.Connect(IPUtils.FinalAddr(servers[0]));
                     StopAllCoroutines();
                 }
                 break;
@@ -126,9 +126,9 @@ public class UIOnlineServiceWindow : HWindowBase
                     StopAllCoroutines();
                     Debug.Log("匹配到机器人->房间号：" + operationResponse.Parameters[(byte)1] + " 服务器地址：" + operationResponse[(byte)2]);
                     roomID = (string)operationResponse.Parameters[(byte)1];
-                    string[] ss = ((string)operationResponse[(byte)2]).Split(',');
+                    string[] servers = ((string)operationResponse[(byte)2]).Split(',');
                     roomService.Disconnect();
-                    roomService.Connect(IPUtils.FinalAddr(ss[0]));
+                    roomService.Connect(IPUtils.FinalAddr(servers[0]));
                     isMachine = true;
                 }
                 break;
@@ -137,9 +137,9 @@ public class UIOnlineServiceWindow : HWindowBase
     public void ReJoinRoom(string roomID, string server)
     {
         isRejoin = true;
-        string[] ss = server.Split(',');
+        string[] servers = server.Split(',');
         roomService.Disconnect();
-        roomService.Connect(IPUtils.FinalAddr(ss[0]));
+        roomService.Connect(IPUtils.FinalAddr(servers[0]));
     }
     public void SearchPlayer()
     {
@@ -209,28 +209,28 @@ public class UIOnlineServiceWindow : HWindowBase
                 GetChildPanel("Players").Shut();
 
                 //拿到bnuser用来初始化两边的SLider
-                messageData.Pakcet2Object(bu2);
+                messageData.Pakcet2Object(duel);
                 GameMain.Instance.SetGameMode("net");
                 //根据种子生成关卡然后开始游戏
-                string map = GameCore.Instance.CreateRandomMap(bu2.numid, bu2.level);
+                string map = GameCore.Instance.CreateRandomMap(duel.numid, duel.level);
                 GameMain.Instance.StartGame(0, false, map);
                 GameController.Instance.OnValueInput = OnValueInput;
                 GameController.Instance.onGameComplete += OnGamefinish;
                 HWindowManager.Instance.GetWindow("Canvas_Main_Game").Display();
-                for (int i = 0; i < bu2.list.Count; i++)
+                for (int i = 0; i < duel.list.Count; i++)
                 {
-                    if (bu2.list[i].UID == PlayerData.userinfo.uid)
+                    if (duel.list[i].UID == PlayerData.userinfo.uid)
                     {
-                        Debug.Log(bu2.list[i].name + "自己 " + bu2.list[i].UID);
-                        gameWindow.slider_net.text_selfName.text = bu2.list[i].name;
-                        gameWindow.slider_net.text_selfScore.text = "" + bu2.list[i].score;
+                        Debug.Log(duel.list[i].name + "自己 " + duel.list[i].UID);
+                        gameWindow.slider_net.text_selfName.text = duel.list[i].name;
+                        gameWindow.slider_net.text_selfScore.text = "" + duel.list[i].score;
                         gameWindow.slider_self.value = 0;
                     }
                     else
                     {
-                        Debug.Log(bu2.list[i].name + "别人 " + bu2.list[i].UID);
-                        gameWindow.slider_net.text_outherName.text = bu2.list[i].name;
-                        gameWindow.slider_net.text_outherScore.text = "" + bu2.list[i].score;
+                        Debug.Log(duel.list[i].name + "别人 " + duel.list[i].UID);
+                        gameWindow.slider_net.text_outherName.text = duel.list[i].name;
+                        gameWindow.slider_net.text_outherScore.text = "" + duel.list[i].score;
                         gameWindow.slider_ouhter.value = 0;
                     }
                 }
